@@ -1,0 +1,14 @@
+using Xamarin.Forms;
+
+namespace BelriTro.Views.Controls
+{
+    /// <summary>
+    /// Adds nothing to Button; its own type lets platform rendering keep text case.
+    /// </summary>
+    public class CancelForcedUppercaseButton : Button
+    {
+        public CancelForcedUppercaseButton()
+        {
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using BelriTro.Views.Controls;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace BelriTro.Views
+{
+    public partial class EmailAuthenticationForChangePage : ContentPage
+    {
+        public EmailAuthenticationForChangePage()
+        {
+            // Loads the XAML; skipping it leaves no panel and no view model.
+            InitializeComponent();
+        }
+    }
+}

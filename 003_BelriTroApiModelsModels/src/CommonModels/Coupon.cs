@@ -1,0 +1,8 @@
+namespace BelriTroApiModels.Models.CommonModels;
+
+/// <summary>
+/// Has no members.
+/// </summary>
+public class Coupon
+{
+}

@@ -1,0 +1,44 @@
+using BelriTroApiModels.Models.CommonModels;
+using BelriTroApiModels.CustomAttribute;
+namespace BelriTroApiModels.Models.ReqestModels;
+
+    /// <summary>
+    /// 支払完了リクエスト21/04/13
+    /// </summary>
+    public class PayOffAllRequestModelV4
+    {
+         /// <summary>
+        /// 駐車場ID
+        /// </summary>
+        [CustomRequired]
+        public int ParkingId { get; set; }
+
+        /// <summary>
+        /// 画像キー
+        /// </summary>
+        [CustomRequired]
+        public string ImageKey { get; set; }
+        /// <summary>
+        /// 駐車料金（合計）
+        /// </summary>
+        [CustomRequired]
+        public double TotalParkingFee { get; set; }
+        /// <summary>
+        /// サービス料金
+        /// </summary>
+        public double ServiceToll { get; set; }
+        /// <summary>
+        /// 未払い駐車場データ
+        /// </summary>
+        public UnpaidModelV4[] UnpaidInfos { get; set; }
+
+        /// <summary>
+        /// OAuthTokenに設定された値
+        /// </summary>
+        public string Token { get; set; }
+
+        /// <summary>
+        /// 追加駐車時間（分）
+        /// </summary>
+        public int SettledParkingExtensionTime { get; set; }
+    }

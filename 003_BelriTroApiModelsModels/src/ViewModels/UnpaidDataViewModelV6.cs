@@ -1,0 +1,69 @@
+using System;
+using BelriTroApiModels.Models.CommonModels;
+
+namespace BelriTroApiModels.Models.ViewModels
+{
+    /// <summary>
+    /// 未払い駐車場データ返却モデル
+    /// </summary>
+    public class UnpaidDataViewModelV6
+    {
+        /// <summary>
+        /// 駐車場情報
+        /// </summary>
+        public ParkingViewModel Parking { get; set; }
+
+        /// <summary>
+        /// ID
+        /// </summary>
+        public int Id { get; set; }
+        /// <summary>
+        /// 駐車場ID
+        /// </summary>
+        public int ParkingId { get; set; }
+
+        /// <summary>
+        /// 発生駐車場ID
+        /// </summary>
+        public int OccurredManageParkingId { get; set; }
+
+        /// <summary>
+        /// 駐車場名
+        /// </summary>
+        public string ParkingName { get; set; }
+
+        /// <summary>
+        /// 入庫時間
+        /// </summary>
+        public DateTime EntrantTime { get; set; }
+
+        /// <summary>
+        /// 出庫(精算時間)
+        /// </summary>
+        public DateTime ExitTime { get; set; }
+
+        /// <summary>
+        /// ナンバープレート
+        /// </summary>
+        public LicensePlate LicensePlate { get; set; }
+
+        /// <summary>
+        /// 支払額
+        /// </summary>
+        public float PayArrears { get; set; }
+
+        /// <summary>
+        /// レンタカーフラグ
+        /// </summary>
+        public bool RentalCarFlag { get; set; }
+
+        /// <summary>
+        /// 精算したストアのID
+        /// </summary>
+        public int OccurredStoreId { get; set; } = -1;
+        /// <summary>
+        /// 精算したストアの名前
+        /// </summary>
+        public string OccurredStoreName { get; set; } = string.Empty;
+    }
+}

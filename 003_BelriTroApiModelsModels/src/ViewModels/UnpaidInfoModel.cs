@@ -1,0 +1,35 @@
+using System;
+
+namespace BelriTroApiModels.Models.ViewModels
+{
+    /// <summary>
+    /// 未払い情報取得結果
+    /// </summary>
+    public class UnpaidInfoModel
+    {
+        /// <summary>
+        /// 未払い情報ID
+        /// </summary>
+        public int UnpaidId { get; set; }
+
+        /// <summary>
+        /// 画像キー
+        /// </summary>
+        public string ImageKey { get; set; }
+
+        /// <summary>
+        /// 入庫日
+        /// </summary>
+        public DateTime EntrantDte { get; set; }
+
+        /// <summary>
+        /// 入庫No
+        /// </summary>
+        public int EntrantNo { get; set; }
+
+        /// <summary>
+        /// 駐車料金
+        /// </summary>
+        public double ParkingFee { get; set; }
+    }
+}
