@@ -1,7 +1,6 @@
 using System;
 using System.Globalization;
 using Prism;
-using Prism.Ioc;
 using BelriTro.Models;
 using BelriTro.Services;
 using Xamarin.Forms;

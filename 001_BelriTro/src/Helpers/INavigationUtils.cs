@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Prism.Common;
-using Prism.Navigation;
 using BelriTro.Models;
 using BelriTro.Services;
 using BelriTro.ViewModels;

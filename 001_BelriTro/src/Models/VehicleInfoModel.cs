@@ -2,7 +2,6 @@ using System;
 using System.Reactive.Linq;
 using System.Threading.Tasks;
 using Prism;
-using Prism.Ioc;
 using Prism.Mvvm;
 using Reactive.Bindings;
 using Reactive.Bindings.Extensions;

@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 
-using Prism.Ioc;
 using BelriTro.Common;
 using BelriTro.Helpers;
 using BelriTro.Models;

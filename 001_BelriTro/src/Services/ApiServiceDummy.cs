@@ -2,7 +2,6 @@ using System;
 using System.Net.Http;
 using System.Threading.Tasks;
 using Prism;
-using Prism.Services;
 using BelriTro.Service;
 using BelriTroApiModels.Models.ReqestModels;
 using BelriTro.Models;

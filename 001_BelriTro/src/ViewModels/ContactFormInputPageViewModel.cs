@@ -8,7 +8,6 @@ using Prism.Navigation;
 using Prism.Services;
 using Reactive.Bindings;
 using Reactive.Bindings.Extensions;
-using Reactive.Bindings.ObjectExtensions;
 using BelriTro.Common;
 using BelriTro.Helpers;
 using BelriTro.Services;

@@ -5,7 +5,6 @@ using Reactive.Bindings;
 using Reactive.Bindings.Extensions;
 using Prism.Navigation;
 using ZXing;
-using ZXing.Net.Mobile.Forms;
 using Prism.Services;
 using BelriTro.Services;
 using BelriTro.Services.GMOPGLib.Inputs;

@@ -1,4 +1,3 @@
-using Plugin.FirebasePushNotification;
 using Prism.Navigation;
 using Prism.Services;
 using Reactive.Bindings;

@@ -6,8 +6,6 @@ using System.Threading.Tasks;
 using Plugin.Media;
 using Plugin.Media.Abstractions;
 using Prism;
-using Prism.Common;
-using Prism.Ioc;
 using Prism.Navigation;
 using Prism.Services;
 using Reactive.Bindings;

@@ -1,6 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using Plugin;
 using Xamarin.Forms;
 using Prism.Navigation;
 using Prism.Services;

@@ -1,9 +1,6 @@
-using DryIoc;
-using Prism.Common;
 using Prism.Navigation;
 using Prism.Services;
 using Reactive.Bindings;
-using ReactiveProperty.Extensions.Prism;
 using BelriTro.Helpers;
 using BelriTro.Messages;
 using BelriTro.Models;

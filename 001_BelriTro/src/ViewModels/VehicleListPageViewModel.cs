@@ -1,9 +1,6 @@
-using Plugin.FirebasePushNotification;
-using Prism.Common;
 using Prism.Navigation;
 using Prism.Services;
 using Reactive.Bindings;
-using ReactiveProperty.Extensions.Prism;
 using BelriTro.Extensions;
 using BelriTro.Helpers;
 using BelriTro.Models;

@@ -1,5 +1,3 @@
-using Prism.Ioc;
-using Prism.Mvvm;
 using BelriTro.Services;
 using Xamarin.Forms;
 using BelriTro.ViewModels.Interfaces;

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Prism;
 using Prism.Events;
-using Prism.Ioc;
-using Prism.Mvvm;
 using BelriTro.DependencyServices;
 using BelriTro.Events;
 using BelriTro.Views.Controls;

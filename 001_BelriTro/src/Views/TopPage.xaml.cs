@@ -1,7 +1,6 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Prism;
-using Prism.Mvvm;
 using Prism.Ioc;
 using Prism.Events;
 using BelriTro.Events;
