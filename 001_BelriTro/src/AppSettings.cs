@@ -47,6 +47,9 @@ namespace BelriTro
                 // This timeout is in seconds; the others are in minutes.
                 CreditTimeoutSecond = jsonObj.Value<int>("creditTimeoutSecond");
                 ApiRetryCount = jsonObj.Value<int>("apiRetryCount");
+                TokenApiUrl = jsonObj.Value<string>("tokenApiUrl");
+                TokenShopId = jsonObj.Value<string>("tokenShopId");
+                TokenPublicKey = jsonObj.Value<string>("tokenPublicKey");
             }
         }
         public string ApiUrlBase { get; }
@@ -70,5 +73,8 @@ namespace BelriTro
         public int PayPayTimeoutMinute { get; }
         public int CreditTimeoutSecond { get; }
         public int ApiRetryCount { get; }
+        public string TokenApiUrl { get; }
+        public string TokenShopId { get; }
+        public string TokenPublicKey { get; }
     }
 }

@@ -99,7 +99,7 @@ namespace BelriTro.Helpers
         /// <param name="leaveCurrentPage">現在のページ（最後のページ）を残す場合は true</param>
         /// <param name="leavePageCount">最低限残しておくページ数 0 以上</param>
         public static void RemovePagesUntilPreviousTargetViewModel<TViewModel>(
-            bool leaveCurrentPage, int leavePageCount = 0
+            bool leaveCurrentPage = true, int leavePageCount = 0
         )
             where TViewModel : ViewModelBase
         {

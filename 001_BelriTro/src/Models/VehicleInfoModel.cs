@@ -7,7 +7,6 @@ using Prism.Mvvm;
 using Reactive.Bindings;
 using Reactive.Bindings.Extensions;
 using BelriTro.Services;
-using BelriTroApiModels.Models.ResultModels;
 using BelriTroApiModels.Models.ViewModels;
 
 namespace BelriTro.Models

@@ -2,7 +2,6 @@ using Newtonsoft.Json;
 using BelriTro.Common;
 using BelriTro.Helpers;
 using BelriTro.Models;
-using BelriTro.Resources;
 using BelriTroApiModels.Models.ReqestModels;
 using BelriTroApiModels.Models.ViewModels;
 using System;

@@ -98,7 +98,7 @@ namespace BelriTro.Services
         /// Polls every 5 seconds until the status is OK or OtherError, or until the timer cancels;
         /// a timeout is reported as OtherError.
         /// </summary>
-        public async Task<string> GetGmoStatus(long orderId, int timeoutMinute, int timeoutSecond)
+        public async Task<string> GetGmoStatus(long orderId, int timeoutMinute, int timeoutSecond = 0)
         {
             string status = null;
             var uri = UriHelper.GetUri("Payment/GetGmoStatus");

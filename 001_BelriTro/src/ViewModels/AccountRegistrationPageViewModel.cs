@@ -1,6 +1,7 @@
 using Prism.Navigation;
 using Prism.Services;
 using Reactive.Bindings;
+using Reactive.Bindings.Extensions;
 using BelriTro.Helpers;
 using BelriTro.Models;
 using BelriTro.Services;
@@ -56,7 +57,7 @@ namespace BelriTro.ViewModels
 
                 // The pattern match treats a null or non-bool result as failure, so navigation
                 // happens only on a true reply.
-                if (await RequestAsync(() => accountService.SendConfirmCode(requestModel)) is bool result && result)
+                if (await RequestAsync(async () => await accountService.SendConfirmCode(requestModel)) is bool result && result)
                 {
                     AccountCreateReqestModel account = new AccountCreateReqestModel()
                     {

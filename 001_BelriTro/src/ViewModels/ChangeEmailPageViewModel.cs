@@ -61,7 +61,7 @@ namespace BelriTro.ViewModels
 
                 // Only a true reply moves forward; other errors stay on this page without an
                 // alert.
-                if (await RequestAsync(() => accountService.SendChangeMailConfirmCode(requestModel)) is bool result && result)
+                if (await RequestAsync(async () => await accountService.SendChangeMailConfirmCode(requestModel)) is bool result && result)
                 {
                     NavigationParameters param = new NavigationParameters();
                     // The key "newEmail" must match the one read in

@@ -14,6 +14,7 @@ using BelriTro.Helpers;
 using BelriTro.Services.GMOPGLib;
 using BelriTro.Common;
 using BelriTro.Services.GMOPGLib.Outputs;
+using BelriTroApiModels.Models.ViewModels;
 
 namespace BelriTro.ViewModels
 {

@@ -9,6 +9,7 @@ using BelriTro.Models;
 using BelriTro.Helpers;
 using BelriTro.Common;
 using BelriTro.Services.GMOPGLib.Outputs;
+using BelriTroApiModels.Models.ViewModels;
 
 namespace BelriTro.ViewModels
 {

@@ -45,7 +45,7 @@ namespace BelriTro.ViewModels
                     MailAddress = this.Email.Value,
                 };
 
-                if (await RequestAsync(() => accountService.ChangeMailAddress(requestModel)) is bool result && result)
+                if (await RequestAsync(async () => await accountService.ChangeMailAddress(requestModel)) is bool result && result)
                 {
                     await PageDialogService.DisplayAlertAsync("", ResourceUtils.GetResx("EmailAuthenticationForChange_Message1"), ResourceUtils.GetResx("COMMON_ButtonClose"));
                     // Any existing account menu page is removed first so that navigating adds a

@@ -15,7 +15,6 @@ using SkiaSharp;
 using BelriTro.Common;
 using BelriTro.Helpers;
 using BelriTro.Models;
-using BelriTro.Resources;
 using BelriTro.Services;
 using BelriTroApiModels.Models.ReqestModels;
 using BelriTroApiModels.Models.ViewModels;

@@ -4,7 +4,6 @@ using Reactive.Bindings;
 using Reactive.Bindings.Extensions;
 using BelriTro.Helpers;
 using BelriTro.Services;
-using BelriTro.ViewModels.Interfaces;
 using BelriTroApiModels.Models.ReqestModels;
 using System;
 using System.Collections.Generic;

@@ -8,7 +8,6 @@ using BelriTro.Models;
 using BelriTro.Services;
 using BelriTro.Services.GMOPGLib;
 using BelriTro.Services.GMOPGLib.Inputs;
-using BelriTro.Utilities;
 
 namespace BelriTro.ViewModels
 {

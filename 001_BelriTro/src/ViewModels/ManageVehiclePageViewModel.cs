@@ -6,8 +6,6 @@ using Reactive.Bindings;
 using BelriTro.Services;
 using System.Reactive.Linq;
 using BelriTro.Helpers;
-using BelriTroApiModels.V2;
-using BelriTroApiModels.FairyCoin;
 using BelriTroApiModels.Models.ViewModels;
 using BelriTroApiModels.Models.CommonModels;
 using BelriTroApiModels.Models;

@@ -5,6 +5,7 @@ using BelriTro.Helpers;
 using BelriTro.Models;
 using BelriTro.Services;
 using BelriTroApiModels.Models.ViewModels;
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reactive.Linq;

@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using Prism.Navigation;
 using Prism.Services;
 using Reactive.Bindings;
-using BelriTro.Commands;
 using BelriTro.Helpers;
 using BelriTro.Models;
 using BelriTro.Services;

@@ -1,5 +1,4 @@
 using BelriTro.Models;
-using BelriTro.Shared.Interface;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

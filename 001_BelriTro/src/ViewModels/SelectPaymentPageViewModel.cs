@@ -1,7 +1,6 @@
 using Prism.Navigation;
 using Prism.Services;
 using Reactive.Bindings;
-using BelriTro.Commands;
 using BelriTro.Common;
 using BelriTro.Helpers;
 using BelriTro.Models;
@@ -36,10 +35,10 @@ namespace BelriTro.ViewModels
             PayPayCommand.Subscribe(async () =>
             {
                 if (!await PageDialogService.DisplayAlertAsync(
-                    ResourceUtils.GetResx(nameof(Resources.COMMON_ConfirmationTitle1)),
-                    ResourceUtils.GetResx(nameof(Resources.SelectPayment_ConfirmationMessage3)),
-                    ResourceUtils.GetResx(nameof(Resources.COMMON_ButtonYes)),
-                    ResourceUtils.GetResx(nameof(Resources.COMMON_ButtonNo))))
+                    ResourceUtils.GetResx(nameof(AppResource.COMMON_ConfirmationTitle1)),
+                    ResourceUtils.GetResx(nameof(AppResource.SelectPayment_ConfirmationMessage3)),
+                    ResourceUtils.GetResx(nameof(AppResource.COMMON_ButtonYes)),
+                    ResourceUtils.GetResx(nameof(AppResource.COMMON_ButtonNo))))
                 {
                     return;
                 }
@@ -53,10 +52,10 @@ namespace BelriTro.ViewModels
             LinePayCommand.Subscribe(async () =>
             {
                 if (!await PageDialogService.DisplayAlertAsync(
-                    ResourceUtils.GetResx(nameof(Resources.COMMON_ConfirmationTitle1)),
-                    ResourceUtils.GetResx(nameof(Resources.SelectPayment_ConfirmationMessage1)),
-                    ResourceUtils.GetResx(nameof(Resources.COMMON_ButtonYes)),
-                    ResourceUtils.GetResx(nameof(Resources.COMMON_ButtonNo))))
+                    ResourceUtils.GetResx(nameof(AppResource.COMMON_ConfirmationTitle1)),
+                    ResourceUtils.GetResx(nameof(AppResource.SelectPayment_ConfirmationMessage1)),
+                    ResourceUtils.GetResx(nameof(AppResource.COMMON_ButtonYes)),
+                    ResourceUtils.GetResx(nameof(AppResource.COMMON_ButtonNo))))
                 {
                     return;
                 }
@@ -67,10 +66,10 @@ namespace BelriTro.ViewModels
             MerPayCommand.Subscribe(async () =>
             {
                 if (!await PageDialogService.DisplayAlertAsync(
-                    ResourceUtils.GetResx(nameof(Resources.COMMON_ConfirmationTitle1)),
-                    ResourceUtils.GetResx(nameof(Resources.SelectPayment_ConfirmationMessage2)),
-                    ResourceUtils.GetResx(nameof(Resources.COMMON_ButtonYes)),
-                    ResourceUtils.GetResx(nameof(Resources.COMMON_ButtonNo))))
+                    ResourceUtils.GetResx(nameof(AppResource.COMMON_ConfirmationTitle1)),
+                    ResourceUtils.GetResx(nameof(AppResource.SelectPayment_ConfirmationMessage2)),
+                    ResourceUtils.GetResx(nameof(AppResource.COMMON_ButtonYes)),
+                    ResourceUtils.GetResx(nameof(AppResource.COMMON_ButtonNo))))
                 {
                     return;
                 }
@@ -112,7 +111,7 @@ namespace BelriTro.ViewModels
                     // payment-specific messages; the finally block restores the flag.
                     IgnoreErrorAlert = true;
                     var result = await ExecuteLoadingAsync(async () => await PostPayment<TResult>(uri, timeout)
-                        , ResourceUtils.GetResx(nameof(Resources.APP_MessageLoading1))
+                        , ResourceUtils.GetResx(nameof(AppResource.APP_MessageLoading1))
                         );
                     status = (string)result;
                 }
@@ -207,9 +206,9 @@ namespace BelriTro.ViewModels
             {
                 // 有効期限切れメッセージ
                 await PageDialogService.DisplayAlertAsync(
-                    ResourceUtils.GetResx(nameof(Resources.APP_ErrorTitle5)),
-                    ResourceUtils.GetResx(nameof(Resources.SERVER_ErrorPayment1)),
-                    ResourceUtils.GetResx(nameof(Resources.APP_ButtonToDisplayFee)));
+                    ResourceUtils.GetResx(nameof(AppResource.APP_ErrorTitle5)),
+                    ResourceUtils.GetResx(nameof(AppResource.SERVER_ErrorPayment1)),
+                    ResourceUtils.GetResx(nameof(AppResource.APP_ButtonToDisplayFee)));
                 // 料金照会画面に遷移
                 await NavigateFeeDisplay();
             }
@@ -217,17 +216,17 @@ namespace BelriTro.ViewModels
             {
                 // 決済混雑時
                 await PageDialogService.DisplayAlertAsync(
-                    ResourceUtils.GetResx(nameof(Resources.APP_ErrorTitle4)),
-                    ResourceUtils.GetResx(nameof(Resources.SERVER_ErrorGmo)),
-                    ResourceUtils.GetResx(nameof(Resources.COMMON_ButtonClose)));
+                    ResourceUtils.GetResx(nameof(AppResource.APP_ErrorTitle4)),
+                    ResourceUtils.GetResx(nameof(AppResource.SERVER_ErrorGmo)),
+                    ResourceUtils.GetResx(nameof(AppResource.COMMON_ButtonClose)));
             }
             else if (GmoStatusType.OtherError.Id == status)
             {
                 // 決済エラー時
                 await PageDialogService.DisplayAlertAsync(
-                    ResourceUtils.GetResx(nameof(Resources.APP_ErrorTitle4)),
-                    ResourceUtils.GetResx(nameof(Resources.SERVER_ErrorPayment2)),
-                    ResourceUtils.GetResx(nameof(Resources.APP_ButtonToDisplayFee)));
+                    ResourceUtils.GetResx(nameof(AppResource.APP_ErrorTitle4)),
+                    ResourceUtils.GetResx(nameof(AppResource.SERVER_ErrorPayment2)),
+                    ResourceUtils.GetResx(nameof(AppResource.APP_ButtonToDisplayFee)));
                 // 料金照会画面に遷移
                 await NavigateFeeDisplay();
             }

@@ -1,9 +1,9 @@
 using System;
+using System.Linq;
 using System.Threading.Tasks;
 using Prism.Navigation;
 using Prism.Services;
 using Rg.Plugins.Popup.Services;
-using BelriTro.Enums;
 using BelriTro.Events;
 using BelriTro.Helpers;
 using BelriTro.Models;

@@ -5,7 +5,6 @@ using Prism.Services;
 using Reactive.Bindings;
 using ReactiveProperty.Extensions.Prism;
 using BelriTro.Helpers;
-using BelriTro.Messages;
 using BelriTro.Models;
 using BelriTro.Services;
 using System;

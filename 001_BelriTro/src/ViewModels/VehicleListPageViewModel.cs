@@ -4,7 +4,6 @@ using Prism.Navigation;
 using Prism.Services;
 using Reactive.Bindings;
 using ReactiveProperty.Extensions.Prism;
-using BelriTro.Extensions;
 using BelriTro.Helpers;
 using BelriTro.Models;
 using BelriTro.Services;

@@ -2,7 +2,6 @@ using Prism.Ioc;
 using Prism.Mvvm;
 using BelriTro.Services;
 using Xamarin.Forms;
-using BelriTro.ViewModels.Interfaces;
 using BelriTro.ViewModels;
 
 namespace BelriTro.Views

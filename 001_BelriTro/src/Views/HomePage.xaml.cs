@@ -7,7 +7,6 @@ using BelriTro.Events;
 
 namespace BelriTro.Views
 {
-    [XamlFilePath("Views\\HomePage.xaml")]
     public partial class HomePage : ContentPage
     {
         public HomePage()

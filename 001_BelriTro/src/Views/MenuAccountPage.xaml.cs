@@ -1,6 +1,4 @@
 using BelriTro.Converters;
-using BelriTro.ViewModels.AccountSettings;
-using BelriTroApiModels.Request;
 using Xamarin.CommunityToolkit.UI.Views.Options;
 using Xamarin.Essentials;
 using Xamarin.Forms;

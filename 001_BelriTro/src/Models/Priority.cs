@@ -1,0 +1,10 @@
+namespace BelriTro.Models
+{
+    /// <summary>
+    /// ログの優先度
+    /// </summary>
+    public enum Priority
+    {
+        None
+    }
+}

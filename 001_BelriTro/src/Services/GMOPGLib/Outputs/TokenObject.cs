@@ -1,0 +1,10 @@
+namespace BelriTro.Services.GMOPGLib.Outputs
+{
+    /// <summary>
+    /// 発行したトークン
+    /// </summary>
+    public class TokenObject
+    {
+        public string[] token { get; set; }
+    }
+}
