@@ -2,7 +2,6 @@ using Prism.Navigation;
 using Prism.Services;
 using Reactive.Bindings;
 using BelriTro.Helpers;
-using BelriTro.Messages;
 using BelriTro.Models;
 using BelriTro.Services;
 using System;

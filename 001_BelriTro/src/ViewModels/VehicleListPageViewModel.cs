@@ -1,7 +1,6 @@
 using Prism.Navigation;
 using Prism.Services;
 using Reactive.Bindings;
-using BelriTro.Extensions;
 using BelriTro.Helpers;
 using BelriTro.Models;
 using BelriTro.Services;

@@ -1,6 +1,5 @@
 using BelriTro.Services;
 using Xamarin.Forms;
-using BelriTro.ViewModels.Interfaces;
 using BelriTro.ViewModels;
 
 namespace BelriTro.Views

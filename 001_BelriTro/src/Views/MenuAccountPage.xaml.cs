@@ -1,6 +1,4 @@
 using BelriTro.Converters;
-using BelriTro.ViewModels.AccountSettings;
-using BelriTroApiModels.Request;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 
