@@ -1,5 +1,4 @@
 using BelriTro.Converters;
-using Xamarin.CommunityToolkit.UI.Views.Options;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 
