@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using SkiaSharp;
 using ZXing;
 
@@ -11,7 +12,7 @@ namespace BelriTro.Services
     {
         public string GetDecodedValue(byte[] imageData)
         {
-            using (var decoded = SKBitmap.Decode(imageData))
+            using (var decoded = SKBitmap.Decode(new MemoryStream(imageData)))
             using (var bitmap = decoded?.Copy(SKColorType.Bgra8888))
             {
                 if (bitmap == null)
