@@ -42,7 +42,11 @@ public static class Program
             builder.WebHost.UseUrls(port != null ? $"http://127.0.0.1:{port}" : DefaultUrl);
         }
         builder.Logging.AddFilter("Microsoft.AspNetCore", LogLevel.Warning);
-        builder.Services.ConfigureHttpJsonOptions(o => o.SerializerOptions.Encoder = JavaScriptEncoder.Create(UnicodeRanges.All));
+        builder.Services.ConfigureHttpJsonOptions(o =>
+        {
+            o.SerializerOptions.Encoder = JavaScriptEncoder.Create(UnicodeRanges.All);
+            o.SerializerOptions.Converters.Add(new AppDateConverter());
+        });
         var app = builder.Build();
         var S = new State();
         var data = S.Data;
@@ -437,7 +441,7 @@ public static class Program
             var v = query[prefix + p.Name].ToString();
             if (t == typeof(string) || t.IsValueType)
             {
-                if (v != "") p.SetValue(o, t == typeof(DateTime) ? DateTime.Parse(v, CultureInfo.InvariantCulture) : Convert.ChangeType(v, t, CultureInfo.InvariantCulture));
+                if (v != "") p.SetValue(o, t == typeof(DateTime) ? ParseDate(v) : Convert.ChangeType(v, t, CultureInfo.InvariantCulture));
             }
             else if (!typeof(IEnumerable).IsAssignableFrom(t))
             {
@@ -445,6 +449,17 @@ public static class Program
             }
         }
         return o;
+    }
+
+    /// <summary>The app writes dates as "yyyyMMddHHmmss" (its Constants.DATE_JSON_FORMAT); other forms are read too.</summary>
+    static DateTime ParseDate(string v) => DateTime.TryParseExact(v, "yyyyMMddHHmmss", CultureInfo.InvariantCulture, DateTimeStyles.None, out var d)
+        ? d : DateTime.Parse(v, CultureInfo.InvariantCulture);
+
+    class AppDateConverter : System.Text.Json.Serialization.JsonConverter<DateTime>
+    {
+        public override DateTime Read(ref Utf8JsonReader reader, Type typeToConvert, JsonSerializerOptions options) => ParseDate(reader.GetString());
+
+        public override void Write(Utf8JsonWriter writer, DateTime value, JsonSerializerOptions options) => writer.WriteStringValue(value);
     }
 
     public record TokenRequest(string encrypted, string shopId);

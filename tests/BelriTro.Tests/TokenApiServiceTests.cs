@@ -36,7 +36,7 @@ namespace BelriTro.Tests
             Assert.Equal(url.AbsolutePath, context.Request.Url.AbsolutePath);
             Assert.Equal("tshop00000001", (string)request["shopId"]);
             using var rsa = RSA.Create();
-            rsa.ImportFromPem(File.ReadAllText("token_private.pem"));
+            rsa.ImportFromPem((string)JObject.Parse(File.ReadAllText("ApiServerData.json"))["tokenPrivateKey"]);
             var sent = JObject.Parse(Encoding.UTF8.GetString(rsa.Decrypt(Convert.FromBase64String((string)request["encrypted"]), RSAEncryptionPadding.Pkcs1)));
             Assert.Equal("{\"cardNo\":\"4111111111111111\",\"expire\":\"2512\",\"holderName\":\"TARO SUZUKI\",\"securityCode\":\"123\",\"tokenNumber\":1}", sent.ToString(Newtonsoft.Json.Formatting.None));
             Assert.Equal("000", output.resultCode[0]);
