@@ -148,7 +148,7 @@ namespace BelriTro.ViewModels
 							{
 								// The add-card page opens only when the search raised no error and
 								// found no cards; if Exception is set, nothing navigates.
-								await navigationService.NavigateAsync<ManageCreditCardPageViewModel>();
+								await navigationService.NavigateAsync<RegisterCreditCardPageViewModel>();
 							} // else ExceptionハンドラはsearchCardResultでnull Check入っているため省略する
 						}
 						catch (GMOErrorException ex)
