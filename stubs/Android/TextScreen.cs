@@ -7,7 +7,11 @@ using System.Globalization;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Text;
+using Plugin.Media;
+using Rg.Plugins.Popup.Pages;
+using Rg.Plugins.Popup.Services;
 using Xamarin.Forms.Internals;
+using ZXing.Net.Mobile.Forms;
 
 namespace Xamarin.Forms.Platform.Android
 {
@@ -20,13 +24,14 @@ namespace Xamarin.Forms.Platform.Android
         private readonly FormsAppCompatActivity _activity;
         private readonly List<Element> _targets = new List<Element>();
         private readonly Dictionary<Element, (Element List, int Index)> _items = new Dictionary<Element, (Element, int)>();
-        private readonly List<ViewRenderer> _scanners = new List<ViewRenderer>();
+        private readonly List<Action<string>> _scanners = new List<Action<string>>();
         private readonly ConditionalWeakTable<View, ViewRenderer> _renderers = new ConditionalWeakTable<View, ViewRenderer>();
         private readonly ConditionalWeakTable<ItemsView, Dictionary<object, View>> _itemViews = new ConditionalWeakTable<ItemsView, Dictionary<object, View>>();
         private readonly ConditionalWeakTable<ItemsView, StrongBox<int>> _thresholdCounts = new ConditionalWeakTable<ItemsView, StrongBox<int>>();
         private StringBuilder _text;
         private bool _thresholdReached;
         private Page _shown;
+        private PopupPage _shownPopup;
         private VisualElement _focused;
 
         public TextScreen(FormsAppCompatActivity activity) => _activity = activity;
@@ -128,6 +133,9 @@ namespace Xamarin.Forms.Platform.Android
                 case "back":
                     Back();
                     return null;
+                case "photo":
+                    CrossMedia.GivePhoto(rest.Length == 0 ? null : rest);
+                    return null;
                 case "quit":
                     _activity.Finish();
                     return null;
@@ -136,7 +144,7 @@ namespace Xamarin.Forms.Platform.Android
                     {
                         return "no scanner on screen";
                     }
-                    _scanners[0].OnScan(rest);
+                    _scanners[0](rest);
                     return null;
                 case "type":
                 case "pick":
@@ -281,10 +289,12 @@ namespace Xamarin.Forms.Platform.Android
         }
 
         /// <summary>
-        /// The system back key: closes an open alert, else goes to the activity.
+        /// The system back key: closes an open alert, the camera or the top popup, else goes to the
+        /// activity.
         /// </summary>
         private void Back()
         {
+            var popup = PopupNavigation.Instance.PopupStack.LastOrDefault();
             switch (_activity.Dialogs.LastOrDefault())
             {
                 case AlertArguments alert:
@@ -296,7 +306,21 @@ namespace Xamarin.Forms.Platform.Android
                     sheet.SetResult(null);
                     return;
             }
-            _activity.OnBackPressed();
+            if (CrossMedia.IsWaiting)
+            {
+                CrossMedia.GivePhoto(null);
+            }
+            else if (popup != null)
+            {
+                if (!popup.SendBackButtonPressed())
+                {
+                    PopupNavigation.Instance.RemovePageAsync(popup);
+                }
+            }
+            else
+            {
+                _activity.OnBackPressed();
+            }
         }
 
         private static IEnumerable<string> Answers(ActionSheetArguments sheet)
@@ -340,6 +364,18 @@ namespace Xamarin.Forms.Platform.Android
             {
                 changed |= !page.IsPlatformEnabled;
                 page.IsPlatformEnabled = true;
+            }
+            var popup = PopupNavigation.Instance.PopupStack.LastOrDefault();
+            if (popup != _shownPopup)
+            {
+                _shownPopup?.SendDisappearing();
+                if (popup != null)
+                {
+                    popup.IsPlatformEnabled = true;
+                    popup.SendAppearing();
+                }
+                _shownPopup = popup;
+                changed = true;
             }
             var shown = CurrentPage();
             if (shown != _shown)
@@ -390,6 +426,19 @@ namespace Xamarin.Forms.Platform.Android
             else
             {
                 _text.AppendLine(string.IsNullOrEmpty(page.Title) ? $"== {page.GetType().Name} ==" : $"== {page.GetType().Name}: {page.Title} ==");
+            }
+            var popup = PopupNavigation.Instance.PopupStack.LastOrDefault();
+            if (popup != null)
+            {
+                // The popup covers the page: only its own elements take touches.
+                _text.AppendLine($"== popup {popup.GetType().Name} ==");
+                foreach (var child in popup.LogicalChildren.ToList())
+                {
+                    Walk(child, 0, null);
+                }
+            }
+            else if (page != null)
+            {
                 if (page.Parent is NavigationPage && NavigationPage.GetHasNavigationBar(page) && NavigationPage.GetTitleView(page) is View titleView)
                 {
                     Walk(titleView, 0, null);
@@ -417,6 +466,10 @@ namespace Xamarin.Forms.Platform.Android
                         break;
                 }
             }
+            if (CrossMedia.IsWaiting)
+            {
+                _text.AppendLine("-- camera: photo PATH, or back --");
+            }
             while (MainLoop.Errors.TryDequeue(out var error))
             {
                 _text.AppendLine($"error: {error.GetType().Name}: {OneLine(error.Message)}");
@@ -437,8 +490,12 @@ namespace Xamarin.Forms.Platform.Android
             var tappable = element is View tapView && tapView.GestureRecognizers.OfType<TapGestureRecognizer>().Any();
             switch (element)
             {
+                case ZXingScannerView scanner:
+                    _scanners.Add(scanner.Read);
+                    Line(depth, element, "scanner", scanner.IsScanning ? "scanning" : "off");
+                    return;
                 case View view when Renderer(view) is ViewRenderer renderer && IsScanner(renderer):
-                    _scanners.Add(renderer);
+                    _scanners.Add(renderer.OnScan);
                     Line(depth, element, "scanner", view.GetType().Name);
                     return;
                 case Label label:

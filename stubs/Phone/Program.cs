@@ -3,12 +3,14 @@
 // through the text screen, one command a line on standard input.
 // Usage: Phone LATITUDE LONGITUDE [APP-FOLDER]   or   Phone none [APP-FOLDER]
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.Loader;
 using System.Xml.Linq;
 using Android.App;
+using Xamarin.Essentials;
 using Xamarin.Forms.Platform.Android;
 
 namespace Phone
@@ -19,7 +21,7 @@ namespace Phone
         {
             var noFix = args.Length > 0 && args[0] == "none";
             double latitude = 0, longitude = 0;
-            if (!noFix && (args.Length < 2 || !double.TryParse(args[0], out latitude) || !double.TryParse(args[1], out longitude)))
+            if (!noFix && (args.Length < 2 || !double.TryParse(args[0], NumberStyles.Float, CultureInfo.InvariantCulture, out latitude) || !double.TryParse(args[1], NumberStyles.Float, CultureInfo.InvariantCulture, out longitude)))
             {
                 Console.Error.WriteLine("usage: Phone LATITUDE LONGITUDE [APP-FOLDER] | Phone none [APP-FOLDER]");
                 return 2;
@@ -32,6 +34,10 @@ namespace Phone
             var versionName = (string)manifest.Attribute(android + "versionName");
             var appFolder = Path.GetFullPath(folderArgument ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".phone", packageName));
             Directory.CreateDirectory(appFolder);
+            FileSystem.AppDataDirectory = appFolder;
+            AppInfo.PackageName = packageName;
+            AppInfo.VersionString = versionName;
+            Geolocation.Position = noFix ? null : new Location(latitude, longitude);
             Directory.SetCurrentDirectory(AppContext.BaseDirectory);
 
             var screen = TextScreen.Launch(FindLauncher());
