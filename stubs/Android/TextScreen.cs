@@ -81,7 +81,15 @@ namespace Xamarin.Forms.Platform.Android
             return note == null ? page : note + "\n" + page;
         }
 
-        public string Print() => MainLoop.Invoke(Render);
+        public string Print() => MainLoop.Invoke(() =>
+        {
+            var page = new StringBuilder(Render());
+            while (MainLoop.Errors.TryDequeue(out var error))
+            {
+                page.AppendLine($"error: {error.GetType().Name}: {OneLine(error.Message)}");
+            }
+            return page.ToString();
+        });
 
         private string Run(string verb, string rest)
         {
@@ -104,7 +112,7 @@ namespace Xamarin.Forms.Platform.Android
             {
                 case "tap":
                     return Tap(target);
-                case "type" when target is InputView input:
+                case "type" when target is InputView input && !input.IsReadOnly:
                     Type(input, argument);
                     return null;
                 case "pick" when target is Picker picker && int.TryParse(argument, out var index) && index >= -1 && index < picker.Items.Count:
@@ -470,10 +478,6 @@ namespace Xamarin.Forms.Platform.Android
             {
                 _text.AppendLine("-- camera: photo PATH, or back --");
             }
-            while (MainLoop.Errors.TryDequeue(out var error))
-            {
-                _text.AppendLine($"error: {error.GetType().Name}: {OneLine(error.Message)}");
-            }
             return _text.ToString();
         }
 
@@ -514,7 +518,7 @@ namespace Xamarin.Forms.Platform.Android
                     }
                     return;
                 case Button button:
-                    Line(depth, element, "button", button.Text);
+                    Line(depth, element, "button", string.IsNullOrEmpty(button.Text) ? SourceName(button.ImageSource) : button.Text);
                     return;
                 case ImageButton imageButton:
                     Line(depth, element, "imagebutton", SourceName(imageButton.Source));
