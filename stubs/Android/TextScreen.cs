@@ -16,8 +16,13 @@ using ZXing.Net.Mobile.Forms;
 namespace Xamarin.Forms.Platform.Android
 {
     /// <summary>
-    /// The phone's screen. Commands: tap N, type N TEXT, pick N I, date N yyyy-MM-dd, time N HH:mm,
-    /// check N, select N I, answer TEXT, back, scan TEXT, photo PATH, quit.
+    /// The phone's screen. A page prints as "== PageType: Title ==", then a line "N kind: text" for
+    /// each visible element in tree order (label, button, imagebutton, entry, editor, picker, date,
+    /// time, checkbox, switch, scanner, list with its "item I: texts" lines, and tap, tap label, tap
+    /// image for what has a tap gesture), then the top popup in place of the page, open alerts and
+    /// action sheets with their answers, the open camera and errors. Commands: tap N, type N TEXT,
+    /// pick N I, date N yyyy-MM-dd, time N HH:mm, check N, select N I, answer TEXT, back, scan TEXT,
+    /// photo PATH, quit; an empty command only waits and prints.
     /// </summary>
     public class TextScreen
     {

@@ -66,7 +66,7 @@ namespace Phone
                 {
                     assembly = AssemblyLoadContext.Default.LoadFromAssemblyPath(path);
                 }
-                catch (BadImageFormatException)
+                catch (Exception e) when (e is BadImageFormatException || e is FileLoadException)
                 {
                     continue;
                 }
