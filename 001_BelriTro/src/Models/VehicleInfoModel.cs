@@ -2,12 +2,10 @@ using System;
 using System.Reactive.Linq;
 using System.Threading.Tasks;
 using Prism;
-using Prism.Ioc;
 using Prism.Mvvm;
 using Reactive.Bindings;
 using Reactive.Bindings.Extensions;
 using BelriTro.Services;
-using BelriTroApiModels.Models.ResultModels;
 using BelriTroApiModels.Models.ViewModels;
 
 namespace BelriTro.Models

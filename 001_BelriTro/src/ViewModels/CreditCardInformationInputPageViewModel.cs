@@ -5,7 +5,6 @@ using Reactive.Bindings;
 using Reactive.Bindings.Extensions;
 using Prism.Navigation;
 using ZXing;
-using ZXing.Net.Mobile.Forms;
 using Prism.Services;
 using BelriTro.Services;
 using BelriTro.Services.GMOPGLib.Inputs;
@@ -14,6 +13,7 @@ using BelriTro.Helpers;
 using BelriTro.Services.GMOPGLib;
 using BelriTro.Common;
 using BelriTro.Services.GMOPGLib.Outputs;
+using BelriTroApiModels.Models.ViewModels;
 
 namespace BelriTro.ViewModels
 {

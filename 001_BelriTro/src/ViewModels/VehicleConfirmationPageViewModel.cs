@@ -1,11 +1,7 @@
-using DryIoc;
-using Prism.Common;
 using Prism.Navigation;
 using Prism.Services;
 using Reactive.Bindings;
-using ReactiveProperty.Extensions.Prism;
 using BelriTro.Helpers;
-using BelriTro.Messages;
 using BelriTro.Models;
 using BelriTro.Services;
 using System;

@@ -1,8 +1,5 @@
-using Prism.Ioc;
-using Prism.Mvvm;
 using BelriTro.Services;
 using Xamarin.Forms;
-using BelriTro.ViewModels.Interfaces;
 using BelriTro.ViewModels;
 
 namespace BelriTro.Views
