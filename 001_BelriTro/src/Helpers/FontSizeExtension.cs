@@ -1,5 +1,6 @@
 using BelriTro;
 using System;
+using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace BelriTro.Helpers
@@ -7,6 +8,7 @@ namespace BelriTro.Helpers
     /// <summary>
     /// フォントサイズ変換用マークアップ拡張
     /// </summary>
+    [ContentProperty(nameof(FontSize))]
     public class FontSizeExtension : IMarkupExtension<double>
     {
         public double FontSize { get; set; }
