@@ -1,4 +1,5 @@
 using System.Linq;
+using BelriTro.Common;
 using Xamarin.Forms;
 
 namespace BelriTro.Behaviors
@@ -8,8 +9,6 @@ namespace BelriTro.Behaviors
     /// </summary>
     public class DateFormatBehavior : Behavior<Entry>
     {
-        private const string SEPARATOR = "/";
-
         protected override void OnAttachedTo(Entry entry)
         {
             entry.TextChanged += OnTextChanged;
@@ -31,7 +30,7 @@ namespace BelriTro.Behaviors
             var digits = new string(newText.Where(c => c >= '0' && c <= '9').Take(4).ToArray());
             var adding = newText.Length > (e.OldTextValue?.Length ?? 0);
             var text = digits.Length > 2 || (digits.Length == 2 && adding)
-                ? digits.Substring(0, 2) + SEPARATOR + digits.Substring(2)
+                ? digits.Substring(0, 2) + Constants.DATE_SEPARATOR + digits.Substring(2)
                 : digits;
             if (text != newText)
             {
