@@ -4,9 +4,7 @@ using BelriTro.Services;
 using BelriTro.Services.GMOPGLib;
 using BelriTro.Views;
 using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
 
-[assembly: XamlCompilation(XamlCompilationOptions.Compile)]
 namespace BelriTro
 {
     /// <summary>
