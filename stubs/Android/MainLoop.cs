@@ -89,7 +89,8 @@ namespace Xamarin.Forms.Platform.Android
 
         /// <summary>
         /// Waits until the app is idle: nothing queued or running on the main thread, no http
-        /// request open and no work on the thread pool for a short settle time. Then it runs
+        /// request open and no work queued on the thread pool for a short settle time (work that merely
+        /// completes on the pool does not count: a test host completes some all the time). Then it runs
         /// onQuiet on the main thread; when that reports a change, it waits again. Gives up after
         /// 30 seconds of constant work.
         /// </summary>
@@ -122,7 +123,7 @@ namespace Xamarin.Forms.Platform.Android
             }
         }
 
-        private static (long, long) Snapshot() => (Interlocked.Read(ref _activity), ThreadPool.CompletedWorkItemCount);
+        private static long Snapshot() => Interlocked.Read(ref _activity);
 
         private static void Enqueue(Action action, bool counts)
         {

@@ -1,0 +1,75 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using BelriTro.Droid;
+using Microsoft.AspNetCore.Builder;
+using Xamarin.Essentials;
+using Xamarin.Forms.Platform.Android;
+
+namespace BelriTro.Tests
+{
+    /// <summary>
+    /// The phone as the tests use it: a fresh API stand-in on the settings' address, the app launched
+    /// through 002's MainActivity in an app folder of its own, and the text screen to act on it.
+    /// What the stand-ins print (mails, the browser) is kept in Output.
+    /// </summary>
+    public sealed class Phone : IDisposable
+    {
+        private readonly WebApplication _api;
+        private readonly TextWriter _console = Console.Out;
+        private readonly StringWriter _output = new StringWriter();
+
+        public Phone(double latitude = 35.6812, double longitude = 139.7671)
+        {
+            Console.SetOut(TextWriter.Synchronized(_output));
+            _api = ApiServer.Program.Start(new Uri(AppSettings.Instance.ApiUrlBase).GetLeftPart(UriPartial.Authority));
+            Directory.SetCurrentDirectory(AppContext.BaseDirectory);
+            FileSystem.AppDataDirectory = Directory.CreateTempSubdirectory("phone").FullName;
+            AppInfo.PackageName = "jp.belritro.app";
+            AppInfo.VersionString = "1.0";
+            Geolocation.Position = new Location(latitude, longitude);
+            Start();
+        }
+
+        public TextScreen Screen { get; private set; }
+
+        /// <summary>The page printed last.</summary>
+        public string Page { get; private set; }
+
+        public string Output => _output.ToString();
+
+        /// <summary>Starts the app again, as the person does after closing it; the app folder stays.</summary>
+        public string Start()
+        {
+            Screen = TextScreen.Launch(typeof(MainActivity));
+            return Page = Screen.Print();
+        }
+
+        public string Do(string command) => Page = Screen.Execute(command);
+
+        /// <summary>Taps the element that Number finds.</summary>
+        public string Tap(string text) => Do("tap " + Number(text));
+
+        public string Type(string text, string value) => Do($"type {Number(text)} {value}");
+
+        /// <summary>The number of the element whose text is the text, else of the first whose line holds it.</summary>
+        public int Number(string text)
+        {
+            var lines = Page.Split('\n').Where(l => Regex.IsMatch(l, @"^\s*\d+ ")).ToList();
+            var line = lines.FirstOrDefault(l => Regex.IsMatch(l, $@": {Regex.Escape(text)}( \[|$)")) ?? lines.FirstOrDefault(l => l.Contains(text))
+                ?? throw new InvalidOperationException($"no \"{text}\" on the page:\n{Page}");
+            return int.Parse(line.Trim().Split(' ')[0]);
+        }
+
+        /// <summary>The last code the API stand-in mailed to the address.</summary>
+        public string Code(string address)
+            => Regex.Matches(Output, $@"mail to {Regex.Escape(address)}: code (\d{{6}})").Last().Groups[1].Value;
+
+        public void Dispose()
+        {
+            Console.SetOut(_console);
+            _api.DisposeAsync().AsTask().Wait();
+        }
+    }
+}
