@@ -131,9 +131,9 @@ namespace BelriTro.ViewModels
             {
                 var vehicleInfos = parameters["vehicleInfos"] as List<VehicleInfoModel>;
                 var maxPageNumber = parameters.GetValue<int>("maxPageNumber");
-                // The check here uses >=, so when maxPageNumber is 1 the first page is also the
-                // last.
-                _reachedMaxPage = _currentPageIndex >= maxPageNumber;
+                // The next page is the current page plus one; paging stops once it passes the
+                // last page, as after each later page.
+                _reachedMaxPage = _currentPageIndex > maxPageNumber;
                 this.VehicleList = new ObservableCollection<VehicleInfoModel>(vehicleInfos);
                 IsBusy.Value = false;
           
