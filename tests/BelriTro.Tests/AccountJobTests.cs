@@ -45,17 +45,17 @@ namespace BelriTro.Tests
         {
             using var phone = new Phone();
             phone.Tap("新規会員登録");
-            phone.Type("entry", "hanako@");
+            phone.Type("entry", "jiro@");
             Assert.Contains("認証コードを送信 [disabled]", phone.Page);
-            phone.Type("entry", "hanako@example.com");
+            phone.Type("entry", "jiro@example.com");
             phone.Tap("認証コードを送信");
-            Assert.Contains("hanako@example.com に認証コードを送信しました。", phone.Page);
+            Assert.Contains("jiro@example.com に認証コードを送信しました。", phone.Page);
 
             phone.Type("entry", "000000");
             phone.Tap("認証する");
             Assert.Contains("認証コードが正しくないか、有効期限が切れています。", phone.Page);
             phone.Do("answer 閉じる");
-            phone.Type("entry", phone.Code("hanako@example.com"));
+            phone.Type("entry", phone.Code("jiro@example.com"));
             phone.Tap("認証する");
 
             Assert.StartsWith("== RegisterVehiclePage", phone.Page);
