@@ -36,6 +36,14 @@ namespace BelriTro
             await NavigationService.NavigateAsync("NavigationPage/TopPage");
         }
 
+        /// <summary>
+        /// アプリが閉じられる前に、回数制限などの設定を保存する
+        /// </summary>
+        protected override async void OnSleep()
+        {
+            await ((IStatusService)Container.Resolve(typeof(IStatusService))).SaveSetting();
+        }
+
         protected override void RegisterTypes(IContainerRegistry containerRegistry)
         {
 #if DUMMY_API

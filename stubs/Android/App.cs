@@ -209,9 +209,23 @@ namespace Android.App
         {
         }
 
+        /// <summary>
+        /// Called when the activity leaves the screen; here only when it finishes.
+        /// </summary>
+        protected virtual void OnPause()
+        {
+        }
+
         public virtual void OnBackPressed() => Finish();
 
-        public virtual void Finish() => IsFinishing = true;
+        public virtual void Finish()
+        {
+            if (!IsFinishing)
+            {
+                IsFinishing = true;
+                OnPause();
+            }
+        }
 
         internal void Launch()
         {

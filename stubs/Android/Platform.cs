@@ -53,6 +53,12 @@ namespace Xamarin.Forms.Platform.Android
             Application?.SendStart();
         }
 
+        protected override void OnPause()
+        {
+            Application?.SendSleep();
+            base.OnPause();
+        }
+
         public override void OnBackPressed()
         {
             if (Application?.MainPage?.SendBackButtonPressed() == true)

@@ -51,6 +51,11 @@ namespace Phone
                 }
                 Console.Write(screen.Execute(line));
             }
+            if (!screen.IsClosed)
+            {
+                // The end of input is the person closing the app.
+                screen.Execute("quit");
+            }
             return 0;
         }
 

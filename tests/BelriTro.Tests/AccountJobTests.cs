@@ -74,7 +74,7 @@ namespace BelriTro.Tests
         }
 
         [Fact]
-        public void J02_WrongCodesCountDownTheTriesOfTheDayAndAtNoneBothPagesRefuse()
+        public void J02_WrongCodesCountDownTheTriesOfTheDayAndAtNoneBothPagesRefuseAlsoAfterARestart()
         {
             using var phone = new Phone();
             phone.Tap("ログイン");
@@ -94,6 +94,10 @@ namespace BelriTro.Tests
             phone.Do("back");
             Assert.Contains("ログイン [disabled]", phone.Page);
             Assert.Contains("本日のログイン回数の上限に達しました。", phone.Page);
+
+            // The limit of the day holds after the app is closed and started again.
+            phone.Start();
+            Assert.Contains("本日のログイン回数の上限に達しました。", phone.Tap("ログイン"));
         }
 
         [Fact]

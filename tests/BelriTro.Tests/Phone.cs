@@ -42,6 +42,10 @@ namespace BelriTro.Tests
         /// <summary>Starts the app again, as the person does after closing it; the app folder stays.</summary>
         public string Start()
         {
+            if (Screen?.IsClosed == false)
+            {
+                Screen.Execute("quit");
+            }
             Screen = TextScreen.Launch(typeof(MainActivity));
             return Page = Screen.Print();
         }
