@@ -23,6 +23,12 @@ namespace Xamarin.Forms
             Device.SetIdiom(TargetIdiom.Phone);
             Device.SetFlags(Array.Empty<string>());
             DependencyService.Register<ISystemResourcesProvider, ResourcesProvider>();
+            // As Android preloads the app package's assemblies, XAML finds those it names only by xmlns.
+            foreach (var file in Directory.GetFiles(AppContext.BaseDirectory, "*.dll"))
+            {
+                try { System.Runtime.Loader.AssemblyLoadContext.Default.LoadFromAssemblyPath(file); }
+                catch (Exception e) when (e is BadImageFormatException || e is FileLoadException) { }
+            }
             Registrar.RegisterAll(new[] { typeof(ExportRendererAttribute) });
         }
 

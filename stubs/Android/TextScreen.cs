@@ -193,7 +193,7 @@ namespace Xamarin.Forms.Platform.Android
                         imageButton.SendReleased();
                         return null;
                     case CheckBox checkBox:
-                        checkBox.IsChecked = !checkBox.IsChecked;
+                        ((IElementController)checkBox).SetValueFromRenderer(CheckBox.IsCheckedProperty, !checkBox.IsChecked);
                         return null;
                     case Switch toggle:
                         toggle.IsToggled = !toggle.IsToggled;

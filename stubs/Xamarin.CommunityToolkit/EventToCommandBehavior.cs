@@ -44,6 +44,8 @@ namespace Xamarin.CommunityToolkit.Behaviors
         protected override void OnAttachedTo(VisualElement bindable)
         {
             base.OnAttachedTo(bindable);
+            // As the toolkit's behaviours do, bindings read the view's binding context.
+            SetBinding(BindingContextProperty, new Binding(nameof(BindingContext), source: bindable));
             _event = bindable.GetType().GetRuntimeEvent(EventName)
                 ?? throw new ArgumentException($"{bindable.GetType().Name} has no event {EventName}.");
             var method = typeof(EventToCommandBehavior).GetMethod(nameof(OnEvent), BindingFlags.NonPublic | BindingFlags.Instance);
