@@ -2,7 +2,8 @@
 // card-token API (/token/api/v1/tokens), neither of which can be had here. Plain ASP.NET Core on
 // 127.0.0.1:5080 (or the --urls / port argument), state in memory seeded from data.json. Mails
 // (codes, receipts, inquiries) are printed to stdout; wallet orders complete when their StartURL,
-// a page of this server, is loaded.
+// a page of this server, is loaded, unless they are over the wallets' limit (walletLimit in
+// data.json): that page refuses, the person leaves it and the order never completes.
 using System.Collections;
 using System.ComponentModel.DataAnnotations;
 using System.Globalization;
@@ -330,10 +331,11 @@ public static class Program
         });
         api.MapGet("Payment/GetGmoStatus", (HttpContext c) =>
             S.Orders.TryGetValue(Q<GmoStatusRequestModel>(c).OrderId, out var o) ? Results.Json(o.Status) : Bad("注文が見つかりません。"));
-        // The wallet's page: loading it pays the order (PayPay also names its AccessID and Token).
+        // The wallet's page: loading it pays the order (PayPay also names its AccessID and Token), up to the wallets' limit.
         app.MapGet("/wallet/{id:long}", (long id, string AccessID = null, string Token = null) =>
         {
             if (!S.Orders.TryGetValue(id, out var o) || o.AccessId != AccessID || o.PayToken != Token) return Results.NotFound();
+            if (o.Amount > data.WalletLimit) return Results.Content($"<html><body><p>{o.Method}: {o.Amount:0}円は1回のお支払いの上限（{data.WalletLimit:0}円）を超えるため、お支払いできません。</p></body></html>", "text/html; charset=utf-8");
             if (o.Status == GmoStatusCode.Processing) S.Complete(o);
             return Results.Content($"<html><body><p>{o.Method}: {o.Amount:0}円のお支払いが完了しました。アプリに戻ってください。</p></body></html>", "text/html; charset=utf-8");
         });

@@ -18,6 +18,7 @@ public class Data
     public string TokenShopId { get; set; }
     public string TokenPrivateKey { get; set; }
     public List<string> RefusedCards { get; set; }
+    public double WalletLimit { get; set; }
     public string Image { get; set; }
     public List<Parking> Parkings { get; set; }
     public List<Car> Cars { get; set; }
