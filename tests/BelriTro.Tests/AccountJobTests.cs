@@ -9,16 +9,6 @@ namespace BelriTro.Tests
     {
         private const string Taro = "taro@example.com";
 
-        /// <summary>Logs in from TopPage with the code the stand-in mails.</summary>
-        internal static void LogIn(Phone phone, string mail = Taro)
-        {
-            phone.Tap("ログイン");
-            phone.Type("entry", mail);
-            phone.Tap("ログイン");
-            phone.Type("entry", phone.Code(mail));
-            phone.Tap("認証する");
-        }
-
         /// <summary>Registers the address from TopPage, up to RegisterVehiclePage with its alert closed.</summary>
         private static void Register(Phone phone, string mail)
         {
@@ -67,7 +57,7 @@ namespace BelriTro.Tests
         public void J02_LoggingInWithTheMailedCodeOpensHomeAsAMember()
         {
             using var phone = new Phone();
-            LogIn(phone);
+            phone.LogIn();
 
             Assert.StartsWith("== HomePage", phone.Page);
             Assert.Contains("button: 登録車両の管理", phone.Page);
@@ -164,7 +154,7 @@ namespace BelriTro.Tests
         public void J06_TheRegisteredVehicleIsShownAndDeletedAfterTheConfirmation()
         {
             using var phone = new Phone();
-            LogIn(phone);
+            phone.LogIn();
             phone.Tap("登録車両の管理");
             Assert.Contains("label: 1234", phone.Page);
             phone.Tap("削除する");
@@ -183,7 +173,7 @@ namespace BelriTro.Tests
         public void J27_ChangingTheAddressWithItsMailedCodeShowsTheNewAddress()
         {
             using var phone = new Phone();
-            LogIn(phone);
+            phone.LogIn();
             Menu(phone, 5, 1);
             Assert.Contains("現在のメールアドレス：taro@example.com", phone.Page);
             phone.Type("entry", "taro2@example.com");
@@ -202,7 +192,7 @@ namespace BelriTro.Tests
         public void J28_ADeletedAccountReturnsToTopAndItsAddressNoLongerLogsIn()
         {
             using var phone = new Phone();
-            LogIn(phone);
+            phone.LogIn();
             Menu(phone, 5, 3);
             phone.Do("answer はい");
             Assert.StartsWith("== TopPage", phone.Page);
@@ -220,7 +210,7 @@ namespace BelriTro.Tests
         public void J29_LoggingOutReturnsToTopWithItsMessage()
         {
             using var phone = new Phone();
-            LogIn(phone);
+            phone.LogIn();
             Menu(phone, 6);
             Assert.Contains("ログアウトしますか？", phone.Page);
             phone.Do("answer はい");

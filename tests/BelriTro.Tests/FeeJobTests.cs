@@ -134,11 +134,7 @@ namespace BelriTro.Tests
 
         private static void LogIn(Phone phone, string mail)
         {
-            phone.Tap("ログイン");
-            phone.Type("entry", mail);
-            phone.Tap("ログイン");
-            phone.Type("entry", phone.Code(mail));
-            phone.Tap("認証する");
+            phone.LogIn(mail);
             phone.Tap("駐車料金を精算する");
             phone.Do("select 3 0");
             phone.Do("answer はい");

@@ -17,11 +17,7 @@ namespace BelriTro.Tests
         private static Phone Member()
         {
             var phone = new Phone();
-            phone.Tap("ログイン");
-            phone.Type("entry", "taro@example.com");
-            phone.Tap("ログイン");
-            phone.Type("entry", phone.Code("taro@example.com"));
-            phone.Tap("認証する");
+            phone.LogIn();
             return phone;
         }
 

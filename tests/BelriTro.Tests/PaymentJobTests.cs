@@ -280,11 +280,7 @@ namespace BelriTro.Tests
         private static Phone LoggedIn()
         {
             var phone = new Phone();
-            phone.Tap("ログイン");
-            phone.Type("entry", Member);
-            phone.Tap("ログイン");
-            phone.Type("entry", phone.Code(Member));
-            phone.Tap("認証する");
+            phone.LogIn(Member);
             return phone;
         }
 

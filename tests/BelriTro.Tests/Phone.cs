@@ -66,6 +66,16 @@ namespace BelriTro.Tests
             return int.Parse(line.Trim().Split(' ')[0]);
         }
 
+        /// <summary>Logs in from TopPage with the code the stand-in mails.</summary>
+        public string LogIn(string mail = "taro@example.com")
+        {
+            Tap("ログイン");
+            Type("entry", mail);
+            Tap("ログイン");
+            Type("entry", Code(mail));
+            return Tap("認証する");
+        }
+
         /// <summary>The last code the API stand-in mailed to the address.</summary>
         public string Code(string address)
             => Regex.Matches(Output, $@"mail to {Regex.Escape(address)}: code (\d{{6}})").Last().Groups[1].Value;

@@ -24,7 +24,7 @@ namespace BelriTro.Tests
         public void AfterALoginTheNextStartGoesHomeAndAfterLoggingOutItDoesNot()
         {
             using var phone = new Phone();
-            AccountJobTests.LogIn(phone);
+            phone.LogIn();
 
             Assert.StartsWith("== HomePage", phone.Start());
             Assert.Contains("button: 登録車両の管理", phone.Page);
