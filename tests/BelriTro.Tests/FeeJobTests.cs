@@ -18,20 +18,8 @@ namespace BelriTro.Tests
         {
             var phone = new Phone();
             phone.Tap("ログインせずに利用する");
-            phone.Tap("駐車料金を精算する");
-            phone.Do($"select 3 {item}");
-            phone.Do("answer はい");
+            phone.ChooseParking(item);
             return phone;
-        }
-
-        /// <summary>Searches the number with the ten-key.</summary>
-        private static string SearchNumber(Phone phone, string digits)
-        {
-            foreach (var digit in digits)
-            {
-                phone.Tap("button: " + digit);
-            }
-            return phone.Tap("検索する");
         }
 
         /// <summary>The page shows the value on the line after the label.</summary>
@@ -41,10 +29,9 @@ namespace BelriTro.Tests
         /// <summary>A guest at 東京駅前パーキング confirms car K102 (・・12, parked 40 minutes: 600円).</summary>
         private static Phone AtFee()
         {
-            var phone = AtParking(0);
-            phone.Tap("ナンバーで検索");
-            SearchNumber(phone, "12");
-            phone.Tap("はい");
+            var phone = new Phone();
+            phone.Tap("ログインせずに利用する");
+            phone.ToTheFee();
             return phone;
         }
 
@@ -94,10 +81,10 @@ namespace BelriTro.Tests
             using var phone = AtParking(0);
             phone.Tap("ナンバーで検索");
 
-            Assert.Contains("該当する車両が見つかりませんでした。ナンバーをご確認ください。", SearchNumber(phone, "9"));
+            Assert.Contains("該当する車両が見つかりませんでした。ナンバーをご確認ください。", phone.SearchNumber("9"));
             Assert.Contains("本日はあと9回検索できます。", phone.Do("answer 閉じる"));
             phone.Tap("クリア");
-            Assert.StartsWith("== VehicleConfirmationPage", SearchNumber(phone, "12"));
+            Assert.StartsWith("== VehicleConfirmationPage", phone.SearchNumber("12"));
             Assert.Contains("label: ・・12", phone.Page);
         }
 
@@ -135,9 +122,7 @@ namespace BelriTro.Tests
         private static void LogIn(Phone phone, string mail)
         {
             phone.LogIn(mail);
-            phone.Tap("駐車料金を精算する");
-            phone.Do("select 3 0");
-            phone.Do("answer はい");
+            phone.ChooseParking(0);
         }
 
         /// <summary>J11: a member finds the car by the registered plate.</summary>
@@ -168,7 +153,7 @@ namespace BelriTro.Tests
             using var phone = AtParking(0);
             phone.Tap("ナンバーで検索");
 
-            Assert.Contains("list: 11 items", SearchNumber(phone, "8"));
+            Assert.Contains("list: 11 items", phone.SearchNumber("8"));
         }
 
         /// <summary>J13: the photo can be previewed; confirming loads the fee and opens the fee page.</summary>
@@ -177,7 +162,7 @@ namespace BelriTro.Tests
         {
             using var phone = AtParking(0);
             phone.Tap("ナンバーで検索");
-            SearchNumber(phone, "12");
+            phone.SearchNumber("12");
 
             Assert.StartsWith("== ImagePreviewPage", phone.Tap("(image)"));
             Assert.StartsWith("== VehicleConfirmationPage", phone.Tap("icon_close.png"));
@@ -191,7 +176,7 @@ namespace BelriTro.Tests
         {
             using var phone = AtParking(2);
             phone.Tap("ナンバーで検索");
-            SearchNumber(phone, "77");
+            phone.SearchNumber("77");
 
             var fee = phone.Tap("はい");
             Shows(fee, "利用時間", "0時間10分");
@@ -255,7 +240,7 @@ namespace BelriTro.Tests
         {
             using var phone = AtParking(2);
             phone.Tap("ナンバーで検索");
-            SearchNumber(phone, "4649");
+            phone.SearchNumber("4649");
 
             var records = phone.Tap("はい");
             Assert.StartsWith("== UnpaidConfirmationPage", records);

@@ -52,7 +52,7 @@ namespace BelriTro.Tests
             phone.Do("answer 閉じる");
             phone.Do("back");
             phone.Do("back");
-            ToTheFee(phone);
+            phone.ToTheFee();
 
             phone.Tap("お支払いへ進む");
             phone.Tap("クレジットカード");
@@ -67,7 +67,7 @@ namespace BelriTro.Tests
         public void AMemberWithNoCardGetsTheWarning()
         {
             using var phone = LoggedIn();
-            ToTheFee(phone);
+            phone.ToTheFee();
 
             phone.Tap("お支払いへ進む");
             phone.Tap("クレジットカード");
@@ -193,7 +193,7 @@ namespace BelriTro.Tests
         public void AMembersReceiptAddressIsPrefilled()
         {
             using var phone = LoggedIn();
-            ToTheFee(phone);
+            phone.ToTheFee();
             phone.Tap("お支払いへ進む");
             phone.Tap("クレジットカード");
             phone.Tap("カード情報を入力して支払う");
@@ -259,22 +259,8 @@ namespace BelriTro.Tests
         {
             var phone = new Phone();
             phone.Tap("ログインせずに利用する");
-            ToTheFee(phone, parking, number);
+            phone.ToTheFee(parking, number);
             return phone;
-        }
-
-        private static void ToTheFee(Phone phone, int parking = 0, string number = "12")
-        {
-            phone.Tap("駐車料金を精算する");
-            phone.Do($"select {phone.Number("list:")} {parking}");
-            phone.Do("answer はい");
-            phone.Tap("ナンバーで検索");
-            foreach (var digit in number)
-            {
-                phone.Tap("button: " + digit);
-            }
-            phone.Tap("検索する");
-            phone.Tap("はい");
         }
 
         private static Phone LoggedIn()

@@ -76,6 +76,33 @@ namespace BelriTro.Tests
             return Tap("認証する");
         }
 
+        /// <summary>From Home, chooses the parking (list item) and is on the search type page.</summary>
+        public string ChooseParking(int item)
+        {
+            Tap("駐車料金を精算する");
+            Do($"select {Number("list:")} {item}");
+            return Do("answer はい");
+        }
+
+        /// <summary>Searches the number with the ten-key.</summary>
+        public string SearchNumber(string digits)
+        {
+            foreach (var digit in digits)
+            {
+                Tap("button: " + digit);
+            }
+            return Tap("検索する");
+        }
+
+        /// <summary>From Home, finds the car with the number at the parking and confirms it: the fee page.</summary>
+        public string ToTheFee(int parking = 0, string number = "12")
+        {
+            ChooseParking(parking);
+            Tap("ナンバーで検索");
+            SearchNumber(number);
+            return Tap("はい");
+        }
+
         /// <summary>The last code the API stand-in mailed to the address.</summary>
         public string Code(string address)
             => Regex.Matches(Output, $@"mail to {Regex.Escape(address)}: code (\d{{6}})").Last().Groups[1].Value;
