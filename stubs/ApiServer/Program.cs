@@ -195,6 +195,7 @@ public static class Program
             {
                 NameForInvoice = p.InvoiceName ?? p.Name,
                 HasMonthlyParkingTicket = car.Monthly,
+                HasServiceTicket = car.ServiceTicket,
                 ApplicableTaxRateString = data.TaxRate,
                 QualifiedInvoiceIssuer = p.InvoiceNumber == null ? "0" : "1",
                 QualifiedInvoiceRegistrationNumber = p.InvoiceNumber,

@@ -57,6 +57,7 @@ public class Car
     public string Plate { get; set; }
     public int MinutesAgo { get; set; }
     public bool Monthly { get; set; }
+    public bool ServiceTicket { get; set; }
     public string Image { get; set; }
     public DateTime Entered;
     public DateTime? Checkout;

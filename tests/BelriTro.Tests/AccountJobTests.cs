@@ -51,6 +51,10 @@ namespace BelriTro.Tests
             Assert.StartsWith("== RegisterVehiclePage", phone.Page);
             Assert.Contains("button: あとで登録する", phone.Page);
             Assert.Contains("-- alert: 登録完了 --", phone.Page);
+
+            phone.Do("answer 閉じる");
+            Assert.Contains("jiro@example.com に認証コードを送信しました。", phone.Do("back"));
+            Assert.Contains("認証コードが正しくないか、有効期限が切れています。", phone.Tap("認証する"));
         }
 
         [Fact]

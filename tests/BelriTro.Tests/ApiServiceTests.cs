@@ -7,6 +7,7 @@ using System.Threading.Tasks;
 using BelriTro.Models;
 using BelriTro.Services;
 using BelriTroApiModels.Models.ViewModels;
+using Newtonsoft.Json;
 using Xunit;
 
 namespace BelriTro.Tests
@@ -21,7 +22,7 @@ namespace BelriTro.Tests
         private readonly string _url;
 
         /// <summary>
-        /// The path is "/status/body"; "/flaky" answers 500 twice, then 200.
+        /// The path is "/status/body"; "/flaky" answers a cut-off body twice, then a whole one.
         /// </summary>
         public ApiServiceTests()
         {
@@ -38,7 +39,7 @@ namespace BelriTro.Tests
                     var context = await _listener.GetContextAsync();
                     var path = WebUtility.UrlDecode(context.Request.Url.AbsolutePath).Trim('/');
                     var count = _calls.AddOrUpdate(path, 1, (_, n) => n + 1);
-                    var parts = path == "flaky" ? new[] { count > 2 ? "200" : "500", "{\"code\":1,\"message\":\"done\"}" } : path.Split('/', 2);
+                    var parts = path == "flaky" ? new[] { "200", count > 2 ? "{\"code\":1,\"message\":\"done\"}" : "{" } : path.Split('/', 2);
                     context.Response.StatusCode = int.Parse(parts[0]);
                     context.Response.OutputStream.Write(Encoding.UTF8.GetBytes(parts.Length > 1 ? parts[1] : ""));
                     context.Response.Close();
@@ -64,15 +65,17 @@ namespace BelriTro.Tests
         }
 
         [Fact]
-        public async Task OnlyUnmappedFailuresAreRetriedAndOnlyApiRetryCountTimes()
+        public async Task OnlyFailuresBesideTheServersStatusesAreRetriedAndOnlyApiRetryCountTimes()
         {
             var api = new ApiService();
             var payload = new ErrorModel();
             Assert.Equal("done", (await api.GetRetryUntilComplete<ErrorModel, ErrorModel>(_url + "flaky", payload, 1)).Message);
-            await Assert.ThrowsAsync<HttpStatusCodeException>(() => api.GetRetryUntilComplete<ErrorModel, ErrorModel>(_url + "500", payload, 1));
+            await Assert.ThrowsAnyAsync<JsonException>(() => api.GetRetryUntilComplete<ErrorModel, ErrorModel>(_url + "200/{", payload, 1));
+            await Assert.ThrowsAsync<HttpStatusCodeException>(() => api.PostRetryUntilComplete<ErrorModel, ErrorModel>(_url + "500", payload, 1));
             await Assert.ThrowsAsync<ServerShowErrorException>(() => api.PostRetryUntilComplete<ErrorModel, ErrorModel>(_url + "400/{}", payload, 1));
             Assert.Equal(3, _calls["flaky"]);
-            Assert.Equal(1 + AppSettings.Instance.ApiRetryCount, _calls["500"]);
+            Assert.Equal(1 + AppSettings.Instance.ApiRetryCount, _calls["200/{"]);
+            Assert.Equal(1, _calls["500"]);
             Assert.Equal(1, _calls["400/{}"]);
         }
     }

@@ -1,9 +1,19 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Runtime.InteropServices;
+using System.Threading.Tasks;
+using BelriTro.Events;
+using Prism;
+using Prism.Common;
+using Prism.Events;
+using Prism.Ioc;
 using SkiaSharp;
+using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
 using Xunit;
 using ZXing;
+using ZXing.Net.Mobile.Forms;
 
 namespace BelriTro.Tests
 {
@@ -156,12 +166,17 @@ namespace BelriTro.Tests
             Assert.Contains("list: 11 items", phone.SearchNumber("8"));
         }
 
-        /// <summary>J13: the photo can be previewed; confirming loads the fee and opens the fee page.</summary>
+        /// <summary>J13: a service-ticket-only car is refused; the photo can be previewed; confirming loads the fee and opens the fee page.</summary>
         [Fact]
         public void ConfirmingTheVehicleOpensItsFee()
         {
             using var phone = AtParking(0);
             phone.Tap("ナンバーで検索");
+            phone.SearchNumber("2468");
+            Assert.Contains("月極契約・サービス券専用のお車はアプリでお支払いいただけません。", phone.Tap("はい"));
+            phone.Do("answer 閉じる");
+            phone.Do("back");
+            phone.Tap("クリア");
             phone.SearchNumber("12");
 
             Assert.StartsWith("== ImagePreviewPage", phone.Tap("(image)"));
@@ -201,6 +216,21 @@ namespace BelriTro.Tests
             var fee = phone.Do("answer 閉じる");
             Shows(fee, "駐車料金", "300円");
             Shows(fee, "サービス時間", "30分");
+
+            // The camera reads the next ticket in two frames, off the main thread, before the
+            // screen takes either hit: the scan is handed on once.
+            phone.Tap("サービス券を追加で読み取る");
+            phone.Do("answer カメラで読み取る");
+            var scans = 0;
+            PrismApplicationBase.Current.Container.Resolve<IEventAggregator>().GetEvent<QRScanResultEvent>().Subscribe(_ => scans++);
+            MainLoop.Invoke(() =>
+            {
+                var scanner = ((ContentPage)PageUtilities.GetCurrentPage(Application.Current.MainPage)).FindByName<Grid>("gridZXing").Children.OfType<ZXingScannerView>().Single();
+                Task.Run(() => { scanner.Read("SVC60"); scanner.Read("SVC60"); }).Wait();
+                return 0;
+            });
+            Assert.Contains("サービス券を適用しました。", phone.Do(""));
+            Assert.Equal(1, scans);
         }
 
         /// <summary>A PNG photo of a CODE_128 barcode holding the text, or of no barcode for null.</summary>

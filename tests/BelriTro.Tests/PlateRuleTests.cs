@@ -46,5 +46,15 @@ namespace BelriTro.Tests
                 Assert.Equal(new[] { "登録できない「かな」と「分類番号」の組み合わせです" }, Errors(header + "0", "れ"));
             }
         }
+
+        [Fact]
+        public void ParkingInfoNeedsTheEntryKeyOnlyWhenTheNumberIsUnknown()
+        {
+            static bool Valid(ParkingInfoReqestModel m) => Validator.TryValidateObject(m, new ValidationContext(m), new List<ValidationResult>(), true);
+
+            Assert.True(Valid(new ParkingInfoReqestModel { ParkingId = 1, Place = "品川", ClassNumber = "300", Kana = "あ", Number = "1234" }));
+            Assert.True(Valid(new ParkingInfoReqestModel { ParkingId = 1, Key = "K101" }));
+            Assert.False(Valid(new ParkingInfoReqestModel { ParkingId = 1, Place = "品川" }));
+        }
     }
 }

@@ -65,9 +65,9 @@ namespace BelriTro.Models
             var count = 0;
             if (_unpaidDataList != null)
             {
-                // Integer division plus one always adds a page. For example, 20 items at 10 per
-                // page gives 3, and 0 items gives 1.
-                count = _unpaidDataList.Count() / AppSettings.Instance.VehicleListUpdateCount + 1;
+                // A part-filled last page counts as a page. For example, 20 items at 10 per page
+                // gives 2, 21 gives 3, and 0 items gives 0.
+                count = (_unpaidDataList.Count() + AppSettings.Instance.VehicleListUpdateCount - 1) / AppSettings.Instance.VehicleListUpdateCount;
             }
 
             return count;

@@ -22,11 +22,12 @@ namespace BelriTro.Models
             InoutView = new ReactivePropertySlim<InOutViewModel>(inOutView);
             _inOutService = inOutService;
 
-            // Each new InOutViewModel triggers an image fetch. On error it logs and resubscribes
-            // up to 3 times, 5 seconds apart.
+            // Each new InOutViewModel triggers an image fetch and drops the one still pending. On
+            // error it logs and resubscribes up to 3 times, 5 seconds apart.
             ImageData = InoutView
-                .SelectMany(async x => await GetImageRequest(x.Key))
-                .OnErrorRetry((Exception ex) => { Logger.Log($"Key = {inOutView.Key}, ERROR = {ex}", Category.Debug); },
+                .Select(x => Observable.FromAsync(() => GetImageRequest(x.Key)))
+                .Switch()
+                .OnErrorRetry((Exception ex) => { Logger.Log($"Key = {InoutView.Value.Key}, ERROR = {ex}", Category.Debug); },
                 _RETRY_COUNT, TimeSpan.FromSeconds(_RETRY_SECOND))
                 .ToReactiveProperty();
         }

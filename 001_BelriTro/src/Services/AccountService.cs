@@ -191,8 +191,12 @@ namespace BelriTro.Services
         {
             var path = UriHelper.GetUri("Account/GetVersion");
             var versionResponse = await _apiService.GetAsync<VersionResponse>(path);
-            // A null version response throws here, as does a version string that Version cannot
-            // parse.
+            // No version response gives null, as the other calls here do; a version string that
+            // Version cannot parse throws.
+            if (versionResponse == null)
+            {
+                return null;
+            }
             var ret = IsLatestAppVersion(AppInfo.VersionString, versionResponse.Version);
             return ret;
         }
@@ -294,9 +298,12 @@ namespace BelriTro.Services
             var result = await _apiService.PostAsync<MailAddressReqestModel, System.Net.Http.HttpResponseMessage>(path, reqestModel);
             if (result != null)
             {
-                // The local mail list is replaced with the requested address as soon as any
-                // response comes back, before the address is confirmed and even when the status
-                // code is not success.
+                // The local mail list is replaced with the requested address once the request
+                // succeeds, before the address is confirmed.
+                if (!result.IsSuccessStatusCode)
+                {
+                    return false;
+                }
                 _statusService.LocalSetting.Value.AccountInfo.MailAddresses = new MailViewModel[]
                 {
                     new MailViewModel

@@ -262,6 +262,7 @@ namespace BelriTro.Services
             return
                 e is ServerShowErrorException ||
                 e is ServerErrorException ||
+                e is HttpStatusCodeException ||
                 e is GMOErrorException ||
                 e is BelriTro.Models.AuthenticationException;
         }

@@ -36,6 +36,7 @@ namespace BelriTro.Services
                     // keeping error behaviour alike.
                     if (e is ServerShowErrorException ||
                         e is ServerErrorException ||
+                        e is HttpStatusCodeException ||
                         e is GMOErrorException ||
                         e is AuthenticationException)
                     {
@@ -90,12 +91,10 @@ namespace BelriTro.Services
         {
             _loggerService?.Log($"###API URI = {path}", Category.Debug, Priority.None);
 
-            // The retry interval passed in is not forwarded, so the default of one second is
-            // always used here.
             return await RetryUntilComplete(async () =>
             {
                 return await DummyModelFactory.CreateResult<TResult>(path, HttpMethod.Get);
-            });
+            }, retryInterval);
         }
 
         public async Task<TResult> GetRetryUntilComplete<TRequest, TResult>(string path, TRequest payload, int retryInterval = 1000)
@@ -107,7 +106,7 @@ namespace BelriTro.Services
             return await RetryUntilComplete(async () =>
             {
                 return await DummyModelFactory.CreateResult<TRequest, TResult>(path, payload, HttpMethod.Get);
-            });
+            }, retryInterval);
         }
 
         public async Task<TResult> PostAsync<TResult>(string path) where TResult : class
@@ -131,7 +130,7 @@ namespace BelriTro.Services
             return await RetryUntilComplete(async () =>
             {
                 return await DummyModelFactory.CreateResult<TResult>(path, HttpMethod.Post);
-            });
+            }, retryInterval);
         }
 
         public async Task<TResult> PostRetryUntilComplete<TRequest, TResult>(string path, TRequest payload, int retryInterval = 1000) where TResult : class
@@ -141,7 +140,7 @@ namespace BelriTro.Services
             return await RetryUntilComplete(async () =>
             {
                 return await DummyModelFactory.CreateResult<TRequest, TResult>(path, payload, HttpMethod.Post);
-            });
+            }, retryInterval);
         }
 
         public async Task<TResult> PutAsync<TRequest, TResult>(string path, TRequest payload) where TResult : class

@@ -97,8 +97,9 @@ namespace BelriTro.ViewModels
 
         public override void OnNavigatedTo(INavigationParameters parameters)
         {
-            // Expects the account model from the sign-up screen; without it the next line throws.
-            _account = parameters.GetValue<AccountCreateReqestModel>("account");
+            // The account model comes from the sign-up screen; coming back from the next screen
+            // brings none, so the one already held is kept.
+            _account = parameters.GetValue<AccountCreateReqestModel>("account") ?? _account;
             Email.Value = this._account.MailAddress;
 
             base.OnNavigatedTo(parameters);

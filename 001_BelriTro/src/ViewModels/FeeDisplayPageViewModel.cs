@@ -348,7 +348,7 @@ namespace BelriTro.ViewModels
 
                 // Reached only when the untouched image fails. The decoded bitmap is reused by the
                 // trim, rotate and scale attempts, so the file is decoded once.
-                var bitmap = SKBitmap.Decode(imageByte);
+                using var bitmap = SKBitmap.Decode(imageByte);
 
                 //トリミング
                 barcodeValue = await Trim(bitmap, TRIM_START, TRIM_END);
@@ -408,7 +408,7 @@ namespace BelriTro.ViewModels
         {
             // Default bounds of 0.01 to 0.99 trim 1 % from each edge. The calls in this class pass
             // only the vertical pair, so the horizontal extent always uses those defaults.
-            var trimImage = new PhotoProcessingService().GetCroppedBitmap(image, verticalStart, verticalEnd, horizontalStart, horizontalEnd);
+            using var trimImage = new PhotoProcessingService().GetCroppedBitmap(image, verticalStart, verticalEnd, horizontalStart, horizontalEnd);
             return await GetDecodedValue(trimImage);
         }
 
@@ -418,7 +418,7 @@ namespace BelriTro.ViewModels
         /// <param name="bitmap"></param>
         private async Task<string> Rotate(SKBitmap bitmap)
         {
-            var rotatedImage = new PhotoProcessingService().GetRotatedBitmap(bitmap);
+            using var rotatedImage = new PhotoProcessingService().GetRotatedBitmap(bitmap);
 
             //回転のみ
             var decodedValue = await GetDecodedValue(rotatedImage);
@@ -447,7 +447,7 @@ namespace BelriTro.ViewModels
                 return "";
             }
 
-            var zoomImage = new PhotoProcessingService().GetScaledBitmap(image);
+            using var zoomImage = new PhotoProcessingService().GetScaledBitmap(image);
             return await GetDecodedValue(zoomImage);
         }
 
@@ -459,7 +459,7 @@ namespace BelriTro.ViewModels
         {
             // Re-encodes the processed bitmap as JPEG at quality 100, because the ZXing service
             // takes encoded image bytes, not an SKBitmap.
-            var imageData = image.Encode(SKEncodedImageFormat.Jpeg, 100);
+            using var imageData = image.Encode(SKEncodedImageFormat.Jpeg, 100);
 
             using (var stream = imageData.AsStream())
             {

@@ -222,10 +222,9 @@ namespace BelriTro.ViewModels
         public override void OnNavigatedTo(INavigationParameters parameters)
         {
             // Restores state passed back by an earlier visit using the same keys that
-            // CompleteCommand writes; an empty array is treated as a photo and gives an
-            // ImageSource with no data.
+            // CompleteCommand writes; an empty array stands for "no photo" and shows none.
             _imageData = parameters.GetValue<byte[]>("licensePlateImage");
-            if (_imageData != null)
+            if (_imageData?.Length > 0)
             {
                 this.Image.Value = ImageSource.FromStream(() => new MemoryStream(_imageData));
             }

@@ -100,9 +100,9 @@ namespace BelriTro.ViewModels
                     .ForEach(x => UnpaidList.Add(new UnpaidDataModel(x.UnpaidData.Value, _inOutService, x.ConsentStatus.Value, StatusService.IsZenroRia.Value)));
 
                 _currentPageIndex++;
-                // After the increment, the index points to the next page that would be loaded, so
-                // the comparison here is > rather than the >= used on first display.
-                _reachedMaxPage = _currentPageIndex > unpaidInfo.GetMaxPageNumber();
+                // After the increment, the index is the number of pages loaded, so loading stops
+                // once it reaches the maximum, as on first display.
+                _reachedMaxPage = _currentPageIndex >= unpaidInfo.GetMaxPageNumber();
             }
             finally
             {

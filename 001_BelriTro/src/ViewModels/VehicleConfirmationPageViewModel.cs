@@ -72,11 +72,11 @@ namespace BelriTro.ViewModels
                         // settings even when the ticket error is shown.
                         StatusService.LocalSetting.Value.ParkingInfoModel  = parkingInfoResponse;
 
-                        // A service ticket alone returns false here, so neither branch below runs
-                        // and the page just stays open with no message.
+                        // A monthly ticket or a service-ticket-only car cannot pay here, so both
+                        // return true and get the ticket-holder error below.
                         if (parkingInfoResponse.HasMonthlyParkingTicket || parkingInfoResponse.HasServiceTicket)
                         {
-                            return parkingInfoResponse.HasMonthlyParkingTicket;
+                            return true;
                         }
                         else
                         {
@@ -90,7 +90,7 @@ namespace BelriTro.ViewModels
                     // 成否確認
                     if ((resultData is bool && (bool)resultData == true))
                     {
-                        // Only a monthly parking ticket holder reaches this error.
+                        // Only a monthly or service ticket holder reaches this error.
                         await PageDialogService.DisplayAlertAsync("", ResourceUtils.GetResx("SERVER_ErrorVehicle"), ResourceUtils.GetResx("COMMON_ButtonClose"));
                     }
                     else if (resultData is ValueTuple<BelriTroApiModels.Models.ViewModels.ParkingFeeViewModelV4, UnpaidFeeModel> result
@@ -152,8 +152,7 @@ namespace BelriTro.ViewModels
 
             List<UnpaidDataModel> unpaidDataList = null;
 
-            // When the response is null, the list also stays null, and the dictionary built below
-            // is then made from a null list.
+            // A null response, like one with no results, gives an empty list.
             if (unpaidDatas.IsNullOrEmpty() == false)
             {
 
@@ -182,7 +181,7 @@ namespace BelriTro.ViewModels
                 }
 
             }
-            else if(unpaidResponse != null && unpaidDataList == null)
+            else
             {
                 unpaidDataList = new List<UnpaidDataModel>();
 

@@ -63,7 +63,11 @@ namespace BelriTro.Views
                 Device.BeginInvokeOnMainThread(() =>
                 {
                     // Analysis is stopped before publishing so that only the first hit is sent,
-                    // even while frames keep arriving.
+                    // even while frames keep arriving; hits queued before that are dropped.
+                    if (!_zxing.IsAnalyzing)
+                    {
+                        return;
+                    }
                     _zxing.IsAnalyzing = false;
                     //画面移動前にスキャン結果を画面に返却
                     (PrismApplicationBase.Current.Container.Resolve(typeof(IEventAggregator)) as IEventAggregator).GetEvent<QRScanResultEvent>().Publish(result.Text);
@@ -97,10 +101,14 @@ namespace BelriTro.Views
                 }
             };
 
+            // The overlay of an earlier call is removed, as the scanner view is cleared below,
+            // so calling InitCamera again swaps both instead of stacking a second one.
+            if (_overlay != null)
+            {
+                gridQR.Children.Remove(_overlay);
+            }
             _overlay = BuildGrid();
 
-            // Clearing first means calling InitCamera again swaps the scanner view instead of
-            // stacking a second one.
             gridZXing.Children.Clear();
             gridZXing.Children.Add(_zxing);
             gridQR.Children.Add(_overlay);
@@ -118,6 +126,7 @@ namespace BelriTro.Views
             if (_zxing != null)
             {
                 _zxing.IsScanning = true;
+                _zxing.IsAnalyzing = true;
             }
         }
 

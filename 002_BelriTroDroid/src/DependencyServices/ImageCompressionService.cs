@@ -48,7 +48,13 @@ namespace BelriTro.Droid.DependencyServices
             // A 4000x3000 image sampled by 2 decodes at 2000x1500 and is then scaled down to
             // 1024x768.
             if (newWidth != resizedBitmap.Width || newHeight != resizedBitmap.Height)
-                resizedBitmap = Bitmap.CreateScaledBitmap(resizedBitmap, newWidth, newHeight, true);
+            {
+                // The sampled bitmap is released once its scaled copy exists.
+                using (var sampledBitmap = resizedBitmap)
+                {
+                    resizedBitmap = Bitmap.CreateScaledBitmap(sampledBitmap, newWidth, newHeight, true);
+                }
+            }
 
             // Any type other than ".png", including null, is encoded as JPEG.
             Bitmap.CompressFormat format = photoType == ".png" ? Bitmap.CompressFormat.Png : Bitmap.CompressFormat.Jpeg;

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using BelriTroApiModels.CustomAttribute;
 
@@ -6,7 +7,7 @@ namespace BelriTroApiModels.Models.ReqestModels
     /// <summary>
     /// 駐車場情報取得APIのリクエスト
     /// </summary>
-    public class ParkingInfoReqestModel
+    public class ParkingInfoReqestModel : IValidatableObject
     {
         /// <summary>
         /// 駐車場ID
@@ -19,7 +20,6 @@ namespace BelriTroApiModels.Models.ReqestModels
         /// 車番が不明の場合は必須
         /// 乗車券 or バーコードで取得できる
         /// </summary>
-        [Required]
         public string Key { get; set; }
 
         /// <summary>
@@ -47,5 +47,16 @@ namespace BelriTroApiModels.Models.ReqestModels
         [MinLength(1)]
         [MaxLength(4)]
         public string Number { get; set; }
+
+        /// <summary>
+        /// 車番が無い場合だけ入庫Keyを必須とする
+        /// </summary>
+        public IEnumerable<ValidationResult> Validate(ValidationContext validationContext)
+        {
+            if (string.IsNullOrEmpty(Number) && string.IsNullOrEmpty(Key))
+            {
+                yield return new ValidationResult(new RequiredAttribute().FormatErrorMessage(nameof(Key)), new[] { nameof(Key) });
+            }
+        }
     }
 }
