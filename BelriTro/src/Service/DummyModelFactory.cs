@@ -39,7 +39,7 @@ namespace BelriTro.Service
             // real network call.
             await Task.Delay(1);
 
-            if (path.EndsWith("Account/token"))
+            if (path.EndsWith(UriHelper.ACCOUNT_TOKEN))
             {
                 return new TokenResponse
                 {
@@ -47,7 +47,7 @@ namespace BelriTro.Service
                     Token = "Token",
                 } as TResult;
             }
-            if (path.EndsWith("Account/VerifyConfirmMailV3"))
+            if (path.EndsWith(UriHelper.ACCOUNT_VERIFYCONFIRMAIL))
             {
                 return new TokenResponse
                 {
@@ -55,14 +55,14 @@ namespace BelriTro.Service
                     Token = "Token",
                 } as TResult;
             }
-            if (path.EndsWith("Account/SendLoginConfirmCode"))
+            if (path.EndsWith(UriHelper.ACCOUNT_SENDLOGINCONFIRMCODE))
             {
                 return new SendLoginConfirmCodeResponse
                 {
                     AccountId = 99,
                 } as TResult;
             }
-            if (path.EndsWith("Account/VerifyLoginConfirmCode"))
+            if (path.EndsWith(UriHelper.ACCOUNT_VERIFYLOGINCONFIRMCODE))
             {
                 return new TokenResponse
                 {
@@ -70,7 +70,7 @@ namespace BelriTro.Service
                     Token = "Token",
                 } as TResult;
             }
-            if (path.EndsWith("Account/Vehicle"))
+            if (path.EndsWith(UriHelper.ACCOUNT_VEHICLE))
             {
                 // Only POST is answered here. Any other method on this path falls through to the
                 // default instance at the end.
@@ -85,7 +85,7 @@ namespace BelriTro.Service
                     } as TResult;
                 }
             }
-            if (path.EndsWith("Parking/SearchByPositionV3"))
+            if (path.EndsWith(UriHelper.PARKING_SEARCHBYPOSITION))
             {
                 await Task.Delay(200);
                 // Ids run from 1 to 10. Every third id (3, 6, 9) is marked as under maintenance
@@ -104,14 +104,14 @@ namespace BelriTro.Service
                     Parkings = parkings,
                 } as TResult;
             }
-            if (path.EndsWith("Parking/ParkingFeelistUrl"))
+            if (path.EndsWith(UriHelper.PARKING_PARKINGFEELISTURL))
             {
                 return new ParkingFeesListResponse
                 {
                     Url = AppSettings.Instance.ContactUsUrl,
                 } as TResult;
             }
-            if (path.EndsWith("Parking/ParkingInfo"))
+            if (path.EndsWith(UriHelper.PARKING_PARKINGINFO))
             {
                 return new ParkingInfoResponse
                 {
@@ -124,7 +124,7 @@ namespace BelriTro.Service
                     ProductId = 3,
                 } as TResult;
             }
-            if (path.EndsWith("InOut/SearchByNumberV2"))
+            if (path.EndsWith(UriHelper.INOUT_SEARCHBYNUMBER))
             {
                 await Task.Delay(300);
                 // The "as" cast gives null for any other request type, and reading ViewNumber then
@@ -155,7 +155,7 @@ namespace BelriTro.Service
                     TimeSearchGuideMessage = "本日は降雪の影響でナンバー認識ができない時間帯がございました。\r\n\r\nおおよその入庫時刻を入力して検索してください。"
                 } as TResult;
             }
-            if (path.EndsWith("InOut/SearchByTimeV2"))
+            if (path.EndsWith(UriHelper.INOUT_SEARCHBYTIME))
             {
                 await Task.Delay(300);
                 // Same construction as the number search. Only the request type differs, so a null
@@ -183,7 +183,7 @@ namespace BelriTro.Service
                     TimeSearchGuideMessage = "本日は降雪の影響でナンバー認識ができない時間帯がございました。\r\n\r\nおおよその入庫時刻を入力して検索してください。"
                 } as TResult;
             }
-            if (path.EndsWith("InOut/SearchByLicensePlateV2"))
+            if (path.EndsWith(UriHelper.INOUT_SEARCHBYLICENSEPLATE))
             {
                 await Task.Delay(300);
                 // Same construction as the number search. Only the request type differs, so a null
@@ -211,7 +211,7 @@ namespace BelriTro.Service
                     TimeSearchGuideMessage = "本日は降雪の影響でナンバー認識ができない時間帯がございました。\r\n\r\nおおよその入庫時刻を入力して検索してください。"
                 } as TResult;
             }
-            if (path.EndsWith("InOut/GetImage"))
+            if (path.EndsWith(UriHelper.INOUT_GETIMAGE))
             {
                 var src = param as VehicleImageReqestModel;
                 // The test image is loaded once and kept in a static for all later calls. If the
@@ -233,7 +233,7 @@ namespace BelriTro.Service
                     Data = Convert.ToBase64String(_CAR_IMAGE),
                 } as TResult;
             }
-            if (path.EndsWith("InOut/GetImageByUrl"))
+            if (path.EndsWith(UriHelper.INOUT_GETIMAGE_URL))
             {
                 var src = param as GetImageByUrlReqestModel;
                 if (_CAR_IMAGE == null)
@@ -250,7 +250,7 @@ namespace BelriTro.Service
                     Data = Convert.ToBase64String(_CAR_IMAGE),
                 } as TResult;
             }
-            if (path.EndsWith("Payment/ParkingFeeAndTryCheckoutV4"))
+            if (path.EndsWith(UriHelper.PAYMENT_PARKINGFEEANDTRYCHECKOUT))
             {
                 // The fee alternates between 0 and 1000 on each call, starting at 0. The same
                 // counter also drives the unpaid list below, so calling fee then unpaid gives a
@@ -271,7 +271,7 @@ namespace BelriTro.Service
                     Number = "2434",
                 } as TResult;
             }
-            if (path.EndsWith("Payment/UnpaidDataV7"))
+            if (path.EndsWith(UriHelper.PAYMENT_UNPAIDDATA))
             {
                 // Ids 1 to 25 carry arrears of id × 100, so id 25 owes 2500. Only id 2 is flagged
                 // as a rental car.
@@ -316,7 +316,7 @@ namespace BelriTro.Service
                     Results = results.ToArray(),
                 } as TResult;
             }
-            if (path.EndsWith("Payment/ServiceTicketV4"))
+            if (path.EndsWith(UriHelper.PAYMENT_SERVICETICKET))
             {
                 // Fixed result for applying one service ticket: 60 minutes and 200 off, with a
                 // notice that past unpaid amounts are not discounted.
@@ -337,14 +337,14 @@ namespace BelriTro.Service
             }
 
             //GMO
-            if (path.EndsWith("Payment/EntryExecTranV5"))
+            if (path.EndsWith(UriHelper.PAYMENT_EXECCARD))
             {
                 return new ExecTranOutput
                 {
                     OrderID = "1234"
                 } as TResult;
             }
-            if (path.EndsWith("Payment/EntryExecTranLinepayV5"))
+            if (path.EndsWith(UriHelper.PAYMENT_EXECLINE))
             {
                 return new ExecTranLinepayOutput
                 {
@@ -352,7 +352,7 @@ namespace BelriTro.Service
                     StartURL = "linepay://"
                 } as TResult;
             }
-            if (path.EndsWith("Payment/EntryExecTranMerpayV5"))
+            if (path.EndsWith(UriHelper.PAYMENT_EXECMERPAY))
             {
                 return new ExecTranMerpayOutput
                 {
@@ -360,7 +360,7 @@ namespace BelriTro.Service
                     StartURL = "https://www.merpay.com/"
                 } as TResult;
             }
-            if (path.EndsWith("Payment/EntryExecTranPaypayV5"))
+            if (path.EndsWith(UriHelper.PAYMENT_EXECPAYPAY))
             {
                 return new ExecTranPaypayOutput
                 {
@@ -368,7 +368,7 @@ namespace BelriTro.Service
                     StartURL = "paypay://"
                 } as TResult;
             }
-            if (path.EndsWith("Payment/GetGmoStatus"))
+            if (path.EndsWith(UriHelper.PAYMENT_GETGMOSTATUS))
             {
                 // Reports "0" three times and then "1" on the fourth call, and after that the
                 // counter resets. The counter goes 0→1, 1→2, 2→3 while answering "0", then 3
@@ -387,7 +387,7 @@ namespace BelriTro.Service
 
                 return ret as TResult;
             }
-            if (path.EndsWith("Payment/SaveMemberCard"))
+            if (path.EndsWith(UriHelper.PAYMENT_SAVEMEMBERCARD))
             {
                 // Sets the flag that the card search reads, so a card appears only after it has
                 // been saved and disappears after it has been deleted.
@@ -402,7 +402,7 @@ namespace BelriTro.Service
                     ErrInfo = null
                 } as TResult;
             }
-            if (path.EndsWith("Payment/DeleteCard"))
+            if (path.EndsWith(UriHelper.PAYMENT_DELETECARD))
             {
                 SaveCard = false;
                 return new DeleteCardOutput
@@ -412,7 +412,7 @@ namespace BelriTro.Service
                     ErrInfo = null
                 } as TResult;
             }
-            if (path.EndsWith("Payment/MemberExecTranV5"))
+            if (path.EndsWith(UriHelper.PAYMENT_EXECMEMBER))
             {
                 return new ExecTranOutput
                 {
@@ -420,21 +420,21 @@ namespace BelriTro.Service
                 } as TResult;
             }
 
-            if (path.EndsWith("Payment/IssueReceipt"))
+            if (path.EndsWith(UriHelper.PAYMENT_ISSUERECEIPT))
             {
                 // These paths return a bare OK message. The caller must ask for
                 // HttpResponseMessage to receive it.
                 return new HttpResponseMessage(HttpStatusCode.OK) as TResult;
             }
-            if (path.EndsWith("PushNotification/RegistDeviceToken"))
+            if (path.EndsWith(UriHelper.PUSHNOTIFICATION_REGISTDEVICETOKEN))
             {
                 return new HttpResponseMessage(HttpStatusCode.OK) as TResult;
             }
-            if (path.EndsWith("PushNotification/RemoveDeviceToken"))
+            if (path.EndsWith(UriHelper.PUSHNOTIFICATION_REMOVEDEVICETOKEN))
             {
                 return new HttpResponseMessage(HttpStatusCode.OK) as TResult;
             }
-            if (path.EndsWith("HelpMe/RegistHelpMeV2"))
+            if (path.EndsWith(UriHelper.HELPME_REGISTHELPME))
             {
                 return new HttpResponseMessage(HttpStatusCode.OK) as TResult;
             }
@@ -466,7 +466,7 @@ namespace BelriTro.Service
                     Token = "Token",
                 } as TResult;
             }
-            if (path.EndsWith("Account/GetVersion"))
+            if (path.EndsWith(UriHelper.ACCOUNT_GETVERSION))
             {
                 var version = "1.00";
                 return new VersionResponse
@@ -474,7 +474,7 @@ namespace BelriTro.Service
                     Version = version,
                 } as TResult;
             }
-            if (path.EndsWith("Account/GetV2"))
+            if (path.EndsWith(UriHelper.ACCOUNT_GET))
             {
                 if (HttpMethod.Get.Equals(httpMethod))
                 {
@@ -507,7 +507,7 @@ namespace BelriTro.Service
             // Matches with Contains rather than EndsWith, so the path still matches when something
             // is appended after the segment. Only GET is answered here. The POST case is handled
             // by the overload that takes a request body.
-            if (path.Contains("Account/Vehicle"))
+            if (path.Contains(UriHelper.ACCOUNT_VEHICLE))
             {
                 if (HttpMethod.Get.Equals(httpMethod))
                 {
@@ -522,7 +522,7 @@ namespace BelriTro.Service
             }
 
 
-            if (path.EndsWith("Payment/SearchCard"))
+            if (path.EndsWith(UriHelper.PAYMENT_SEARCHCARD))
             {
                 // Stays null while no card is saved. Callers must treat null as "no cards" rather
                 // than as a failed call.
@@ -551,7 +551,7 @@ namespace BelriTro.Service
             }
 
 
-            if (path.EndsWith("HelpMe/GetContactItems"))
+            if (path.EndsWith(UriHelper.HELPME_GETCONTACTITEMS))
             {
                 return new HelpMeContactItemViewModel
                 {
@@ -614,7 +614,7 @@ namespace BelriTro.Service
                 } as TResult;
             }
 
-            if (path.EndsWith("PushNotification/GetHistories"))
+            if (path.EndsWith(UriHelper.PUSHNOTIFICATION_GETPUSHHISTORIES))
             {
                 var list = new List<PushHistory>();
                 // Builds 15 entries, i from 0 to 14, with ids 1 to 15.
@@ -661,7 +661,7 @@ namespace BelriTro.Service
                 } as TResult;
             }
 
-            if (path.EndsWith("Account/GetPaymentHistories"))
+            if (path.EndsWith(UriHelper.ACCOUNT_GETPAYMENTHISTORIES))
             {
                 var list = new List<GetPaymentHistory>();
                 for (var i = 0; i < 15; i++)

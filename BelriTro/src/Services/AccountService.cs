@@ -26,7 +26,7 @@ namespace BelriTro.Services
         //会員情報登録(メール認証完了して初めて会員情報登録できる)
         public async Task<bool?> RegisterAccount(VerifyConfirmMailV3ReqestModel reqestModel)
         {
-            string path = UriHelper.GetUri("Account/VerifyConfirmMailV3");
+            string path = UriHelper.GetUri(UriHelper.ACCOUNT_VERIFYCONFIRMAIL);
             // A non-null token response means the mail confirmation and registration succeeded;
             // the returned token becomes the current authorization.
             var tokenResponse = await _apiService.PostAsync<VerifyConfirmMailV3ReqestModel, TokenResponse>(path, reqestModel);
@@ -58,7 +58,7 @@ namespace BelriTro.Services
         //会員情報取得
         public async Task<bool?> RetrieveAccountInfo()
         {
-            string path = UriHelper.GetUri("Account/GetV2");
+            string path = UriHelper.GetUri(UriHelper.ACCOUNT_GET);
             var result = await _apiService.GetAsync<AccountInfoV2>(path);
             if (result != null)
             {
@@ -73,7 +73,7 @@ namespace BelriTro.Services
         //会員情報削除
         public async Task<bool?> RemoveAccount()
         {
-            string path = UriHelper.GetUri("Account");
+            string path = UriHelper.GetUri(UriHelper.ACCOUNT);
             var message = await _apiService.DeleteAsync<System.Net.Http.HttpResponseMessage>(path);
             if (message != null)
             {
@@ -85,7 +85,7 @@ namespace BelriTro.Services
         //車両登録
         public async Task<bool?> RegisterVehicle(LicensePlateReqestModel reqestModel)
         {
-            string path = UriHelper.GetUri("Account/Vehicle");
+            string path = UriHelper.GetUri(UriHelper.ACCOUNT_VEHICLE);
             var result = await _apiService.PostAsync<LicensePlateReqestModel, LicensePlate>(path, reqestModel);
 
             if (result != null)
@@ -104,7 +104,7 @@ namespace BelriTro.Services
             // IDs of zero or below return false without any request.
             if (vehicleID > 0)
             {
-                string path = UriHelper.GetUri("Account/Vehicle");
+                string path = UriHelper.GetUri(UriHelper.ACCOUNT_VEHICLE);
                 path = $"{path}/{vehicleID}";
 
                 var message = await _apiService.DeleteAsync<System.Net.Http.HttpResponseMessage>(path);
@@ -130,7 +130,7 @@ namespace BelriTro.Services
                 Password = password
             };
 
-            string path = UriHelper.GetUri("Account/token");
+            string path = UriHelper.GetUri(UriHelper.ACCOUNT_TOKEN);
             // An Unauthorized response surfaces from the API wrapper as AuthenticationException;
             // it is caught so bad credentials give false instead of an exception. Other errors
             // still propagate.
@@ -189,7 +189,7 @@ namespace BelriTro.Services
         /// <returns>true:最新 false:旧</returns>
         public async Task<bool?> CheckLatestVersion()
         {
-            var path = UriHelper.GetUri("Account/GetVersion");
+            var path = UriHelper.GetUri(UriHelper.ACCOUNT_GETVERSION);
             var versionResponse = await _apiService.GetAsync<VersionResponse>(path);
             // No version response gives null, as the other calls here do; a version string that
             // Version cannot parse throws.
@@ -223,7 +223,7 @@ namespace BelriTro.Services
         /// <returns>true:OK false:NG</returns>
         public async Task<bool?> SendConfirmCode(MailAddressReqestModel reqestModel)
         {
-            string path = UriHelper.GetUri("Account/SendConfirmCode");
+            string path = UriHelper.GetUri(UriHelper.ACCOUNT_SENDCONFIRMCODE);
             var result = await _apiService.PostAsync<MailAddressReqestModel, System.Net.Http.HttpResponseMessage>(path, reqestModel);
             if (result != null)
             {
@@ -239,7 +239,7 @@ namespace BelriTro.Services
         /// <returns>会員ID</returns>
         public async Task<long?> SendLoginConfirmCode(ConfirmCodeReqestModel reqestModel)
         {
-            string path = UriHelper.GetUri("Account/SendLoginConfirmCode");
+            string path = UriHelper.GetUri(UriHelper.ACCOUNT_SENDLOGINCONFIRMCODE);
             var result = await _apiService.PostAsync<ConfirmCodeReqestModel, SendLoginConfirmCodeResponse>(path, reqestModel);
             if (result != null)
             {
@@ -257,7 +257,7 @@ namespace BelriTro.Services
         /// <returns>認証結果</returns>
         public async Task<bool?> VerifyLogin(VerifyLoginConfirmCodeModel reqestModel)
         {
-            string path = UriHelper.GetUri("Account/VerifyLoginConfirmCode");
+            string path = UriHelper.GetUri(UriHelper.ACCOUNT_VERIFYLOGINCONFIRMCODE);
             try
             {
                 // A rejected code arrives as AuthenticationException and is mapped to false below;
@@ -278,7 +278,7 @@ namespace BelriTro.Services
         //会員メールアドレス変更
         public async Task<bool?> ChangeMailAddress(ChangeEmailReqestModel reqestModel)
         {
-            string path = UriHelper.GetUri("Account/ChangeMailAddress");
+            string path = UriHelper.GetUri(UriHelper.ACCOUNT_CHANGEMAILADDRESS);
             var result = await _apiService.PostAsync<ChangeEmailReqestModel, System.Net.Http.HttpResponseMessage>(path, reqestModel);
             if (result != null)
             {
@@ -294,7 +294,7 @@ namespace BelriTro.Services
         /// <returns></returns>
         public async Task<bool?> SendChangeMailConfirmCode(MailAddressReqestModel reqestModel)
         {
-            string path = UriHelper.GetUri("Account/SendChangeMailConfirmCode");
+            string path = UriHelper.GetUri(UriHelper.ACCOUNT_SENDCHANGEMAILCONFIRMCODE);
             var result = await _apiService.PostAsync<MailAddressReqestModel, System.Net.Http.HttpResponseMessage>(path, reqestModel);
             if (result != null)
             {
@@ -323,7 +323,7 @@ namespace BelriTro.Services
         /// <returns></returns>
         public async Task<GetPaymentHistoryViewModel> GetPaymentHistories()
         {
-            string path = UriHelper.GetUri("Account/GetPaymentHistories");
+            string path = UriHelper.GetUri(UriHelper.ACCOUNT_GETPAYMENTHISTORIES);
             return await _apiService.GetAsync<GetPaymentHistoryViewModel>(path);
         }
     }

@@ -20,14 +20,14 @@ namespace BelriTro.Services
         // HelpMe 問い合わせ区分取得
         public async Task<HelpMeContactItemViewModel> GetContactItems()
         {
-            string path = UriHelper.GetUri("HelpMe/GetContactItems");
+            string path = UriHelper.GetUri(UriHelper.HELPME_GETCONTACTITEMS);
             return await _apiService.GetAsync<HelpMeContactItemViewModel>(path);
         }
 
         // HelpMe 問い合わせ内容登録
         public async Task<bool?> RegistHelpMe(HelpMeRegistReqestModelV2 requestModel)
         {
-            string path = UriHelper.GetUri("HelpMe/RegistHelpMeV2");
+            string path = UriHelper.GetUri(UriHelper.HELPME_REGISTHELPME);
             var result = await _apiService.PostAsync<HelpMeRegistReqestModelV2, System.Net.Http.HttpResponseMessage>(path, requestModel);
 
             // A null result means no response body came back, which is reported as false rather

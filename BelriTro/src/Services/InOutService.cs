@@ -29,7 +29,7 @@ namespace BelriTro.Services
         {
             var parking = _statusService.LocalSetting.Value.ParkingModel;
 
-            var uri = UriHelper.GetUri("InOut/SearchByNumberV2");
+            var uri = UriHelper.GetUri(UriHelper.INOUT_SEARCHBYNUMBER);
 
             // Leading zeros are stripped so "0123" and "123" search the same entry; an all-zero
             // input such as "000" becomes empty and is sent as "0".
@@ -51,7 +51,7 @@ namespace BelriTro.Services
         {
             var parking = _statusService.LocalSetting.Value.ParkingModel;
 
-            var uri = UriHelper.GetUri("InOut/SearchByTimeV2");
+            var uri = UriHelper.GetUri(UriHelper.INOUT_SEARCHBYTIME);
 
             var formParams = new SearchByTimeReqestModel()
             {
@@ -77,7 +77,7 @@ namespace BelriTro.Services
                 return null;
             }
 
-            var uri = UriHelper.GetUri("InOut/SearchByLicensePlateV2");
+            var uri = UriHelper.GetUri(UriHelper.INOUT_SEARCHBYLICENSEPLATE);
 
             // Number and class number are normalised the same way as in SearchByNumber, for
             // example "0012" becomes "12" and "00" becomes "0".
@@ -109,7 +109,7 @@ namespace BelriTro.Services
         {
             var parking = _statusService.LocalSetting.Value.ParkingModel;
 
-            var uri = UriHelper.GetUri("InOut/GetImage");
+            var uri = UriHelper.GetUri(UriHelper.INOUT_GETIMAGE);
 
             var formParams = new VehicleImageReqestModel()
             {
@@ -131,7 +131,7 @@ namespace BelriTro.Services
         {
             var parking = _statusService.LocalSetting.Value.ParkingModel;
 
-            var uri = UriHelper.GetUri("InOut/GetImageByUrl");
+            var uri = UriHelper.GetUri(UriHelper.INOUT_GETIMAGE_URL);
 
             var formParams = new GetImageByUrlReqestModel()
             {

@@ -21,7 +21,7 @@ namespace BelriTro.Services
         /// </summary>
         public async Task<ParkingSearchViewModelV2> SearchByPosition(Xamarin.Essentials.Location location)
         {
-            var uri = UriHelper.GetUri("Parking/SearchByPositionV3");
+            var uri = UriHelper.GetUri(UriHelper.PARKING_SEARCHBYPOSITION);
             var formParams = new SearchByPositionReqestModelV3()
             {
                 Latitude = location.Latitude,
@@ -40,7 +40,7 @@ namespace BelriTro.Services
         {
             var parking = _statusService.LocalSetting.Value.ParkingModel;
 
-            var uri = UriHelper.GetUri("Parking/ParkingInfo");
+            var uri = UriHelper.GetUri(UriHelper.PARKING_PARKINGINFO);
 
             var formParams = new BelriTroApiModels.Models.ReqestModels.ParkingInfoReqestModel()
             {
@@ -57,7 +57,7 @@ namespace BelriTro.Services
         
         public async Task<ParkingFeesListResponse> ParkingFeelistUrl(int parkingId)
         {
-            var uri = UriHelper.GetUri("Parking/ParkingFeelistUrl");
+            var uri = UriHelper.GetUri(UriHelper.PARKING_PARKINGFEELISTURL);
 
             var formParams = new ParkingFeeReqestModel()
             {

@@ -36,7 +36,7 @@ namespace BelriTro.Services
         {
             var parking = _statusService.LocalSetting.Value.ParkingModel;
 
-            var uri = UriHelper.GetUri("Payment/ParkingFeeAndTryCheckoutV4");
+            var uri = UriHelper.GetUri(UriHelper.PAYMENT_PARKINGFEEANDTRYCHECKOUT);
             var formParams = new BelriTroApiModels.Models.ReqestModels.ParkingFeeReqestModel()
             {
                 ParkingId = parking.Id,
@@ -52,7 +52,7 @@ namespace BelriTro.Services
         {
             var parking = _statusService.LocalSetting.Value.ParkingModel;
 
-            var uri = UriHelper.GetUri("Payment/UnpaidDataV7");
+            var uri = UriHelper.GetUri(UriHelper.PAYMENT_UNPAIDDATA);
 
             var formParams = new BelriTroApiModels.Models.ReqestModels.UnpaidReqestModelV7
             {
@@ -101,7 +101,7 @@ namespace BelriTro.Services
         public async Task<string> GetGmoStatus(long orderId, int timeoutMinute, int timeoutSecond = 0)
         {
             string status = null;
-            var uri = UriHelper.GetUri("Payment/GetGmoStatus");
+            var uri = UriHelper.GetUri(UriHelper.PAYMENT_GETGMOSTATUS);
             var param = new GmoStatusRequestModel()
             {
                 OrderId = orderId
@@ -165,7 +165,7 @@ namespace BelriTro.Services
 
         public async Task<SaveCardOutput> SaveMemberCard(string token)
         {
-            var uri = UriHelper.GetUri("Payment/SaveMemberCard");
+            var uri = UriHelper.GetUri(UriHelper.PAYMENT_SAVEMEMBERCARD);
             var formParams = new GmoCardReqestModel()
             {
                 Token = token
@@ -175,14 +175,14 @@ namespace BelriTro.Services
 
         public async Task<SearchCardViewModel> SearchCard()
         {
-            var uri = UriHelper.GetUri("Payment/SearchCard");
+            var uri = UriHelper.GetUri(UriHelper.PAYMENT_SEARCHCARD);
             
             return await _apiService.PostAsync<SearchCardViewModel>(uri);
         }
 
         public async Task<bool?> DeleteCard(string cardSeq)
         {
-            var uri = UriHelper.GetUri("Payment/DeleteCard");
+            var uri = UriHelper.GetUri(UriHelper.PAYMENT_DELETECARD);
 
             var formParams = new DeleteCardInput()
             {
@@ -208,7 +208,7 @@ namespace BelriTro.Services
             var parkingFee = _statusService.LocalSetting.Value.ParkingFeeModel;
             var unpaidInfo = _statusService.LocalSetting.Value.UnpaidInfo;
 
-            var uri = UriHelper.GetUri("Payment/MemberExecTranV5");
+            var uri = UriHelper.GetUri(UriHelper.PAYMENT_EXECMEMBER);
 
             var formParams = new GmoMemberPayoffReqestModelV5
             {
@@ -258,7 +258,7 @@ namespace BelriTro.Services
             var parkingFee = _statusService.LocalSetting.Value.ParkingFeeModel;
             var parkingInfo = _statusService.LocalSetting.Value.ParkingInfoModel;
 
-            var uri = UriHelper.GetUri("Payment/IssueReceipt");
+            var uri = UriHelper.GetUri(UriHelper.PAYMENT_ISSUERECEIPT);
 
             var formParams = new IssueReceiptReqestModel
             {

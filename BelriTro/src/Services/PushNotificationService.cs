@@ -62,7 +62,7 @@ namespace BelriTro.Services
                 DeviceId = _assemblyService.GetDeviceID(),
             };
             //API送信
-            var url = UriHelper.GetUri("PushNotification/RegistDeviceToken");
+            var url = UriHelper.GetUri(UriHelper.PUSHNOTIFICATION_REGISTDEVICETOKEN);
             // A null response is treated the same as a failed registration, not as an error.
             var response = await _apiService.PostAsync<PushRegistTokenReqestModel, HttpResponseMessage>(url, r);
             if (response != null)
@@ -134,7 +134,7 @@ namespace BelriTro.Services
                 Token = CrossFirebasePushNotification.Current.Token,
             };
             //API送信
-            var url = UriHelper.GetUri("PushNotification/RemoveDeviceToken");
+            var url = UriHelper.GetUri(UriHelper.PUSHNOTIFICATION_REMOVEDEVICETOKEN);
             var response = await _apiService.PostAsync<PushRemoveTokenReqestModel, HttpResponseMessage>(url, r);
             if (response != null)
             {
@@ -149,7 +149,7 @@ namespace BelriTro.Services
         /// <returns></returns>
         public async Task<List<PushHistoryModel>> GetPushHistories()
         {
-            var url = UriHelper.GetUri("PushNotification/GetHistories");
+            var url = UriHelper.GetUri(UriHelper.PUSHNOTIFICATION_GETPUSHHISTORIES);
             var response = await _apiService
                 .GetAsync<BelriTroApiModels.Models.ViewModels.PushHistoryViewModel>(url);
 

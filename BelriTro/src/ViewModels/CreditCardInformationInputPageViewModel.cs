@@ -132,7 +132,7 @@ namespace BelriTro.ViewModels
 
             if(token != null)
             {
-                string url = UriHelper.GetUri("Payment/EntryExecTranV5");
+                string url = UriHelper.GetUri(UriHelper.PAYMENT_EXECCARD);
                 var value = await _paymentService.Payment<ExecTranOutput>(url, token);
                 // If OrderID is missing or not a number, orderId stays 0 and no status poll
                 // happens.

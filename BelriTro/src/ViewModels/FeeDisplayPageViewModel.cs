@@ -207,7 +207,7 @@ namespace BelriTro.ViewModels
                 UnpaidMoney = unpaidInfo.GetUnpaidFee()
             };
 
-            var uri = UriHelper.GetUri("Payment/ServiceTicketV4");
+            var uri = UriHelper.GetUri(UriHelper.PAYMENT_SERVICETICKET);
 
             var response = await ExecuteLoadingAsync(async () =>
             {

@@ -43,7 +43,7 @@ namespace BelriTro.ViewModels
                     return;
                 }
                 // PayPay 二次元コード連携
-                var uri = UriHelper.GetUri("Payment/EntryExecTranPaypayV5");
+                var uri = UriHelper.GetUri(UriHelper.PAYMENT_EXECPAYPAY);
                 // PayPay passes its own timeout; the other wallets pass none, so PostPayment falls
                 // back to the general payment timeout.
                 var timeout = AppSettings.Instance.PayPayTimeoutMinute;
@@ -60,7 +60,7 @@ namespace BelriTro.ViewModels
                     return;
                 }
                 // LINE Pay 二次元コード連携
-                var uri = UriHelper.GetUri("Payment/EntryExecTranLinepayV5");
+                var uri = UriHelper.GetUri(UriHelper.PAYMENT_EXECLINE);
                 await CommonPaymentImpl<ExecTranLinepayOutput>(uri);
             });
             MerPayCommand.Subscribe(async () =>
@@ -74,7 +74,7 @@ namespace BelriTro.ViewModels
                     return;
                 }
                 // メルペイ 二次元コード連携
-                var uri = UriHelper.GetUri("Payment/EntryExecTranMerpayV5");
+                var uri = UriHelper.GetUri(UriHelper.PAYMENT_EXECMERPAY);
                 await CommonPaymentImpl<ExecTranMerpayOutput>(uri);
             });
             CreditCardCommand.Subscribe(async () =>
