@@ -21,12 +21,11 @@ namespace BelriTro.Helpers
                 // Fifteen-digit numbers keep 5 trailing digits visible and all other lengths keep
                 // 4. For example, masking 16 digits gives twelve asterisks followed by the last
                 // four.
-                var maskTargetLength = length == 15 ? 5 : 4;
+                var visibleLength = length == 15 ? 5 : 4;
 
                 if (isMasking)
                     cardNo = cardNo
-                            .Substring(length - maskTargetLength, maskTargetLength)
-                            .ToString()
+                            .Substring(length - visibleLength, visibleLength)
                             .PadLeft(length, '*');
 
                 // Only lengths 14, 15 and 16 are formatted. Any other length, or a null or empty

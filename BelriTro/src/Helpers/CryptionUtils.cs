@@ -42,9 +42,9 @@ namespace BelriTro.Helpers
                 IAsymmetricBlockCipher rsa = new Pkcs1Encoding(new RsaEngine());
                 rsa.Init(true, publicKeyPara);
 
-                var base64CardInfo = _byteConverter.GetBytes(data);
+                var cardInfoBytes = _byteConverter.GetBytes(data);
 
-                encryptedData = rsa.ProcessBlock(base64CardInfo, 0, base64CardInfo.Length);
+                encryptedData = rsa.ProcessBlock(cardInfoBytes, 0, cardInfoBytes.Length);
             }
             catch (Exception ex)
             {

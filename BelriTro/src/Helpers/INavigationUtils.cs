@@ -61,10 +61,10 @@ namespace BelriTro.Helpers
         /// <param name="pageTypeName"></param>
         public static void RemoveTargetPage(string pageTypeName)
         {
-            var targetPage = Application.Current.MainPage?.Navigation?.NavigationStack;
-            if (string.IsNullOrEmpty(pageTypeName) || targetPage == null || targetPage.Count <= 0) return;
+            var navigationStack = Application.Current.MainPage?.Navigation?.NavigationStack;
+            if (string.IsNullOrEmpty(pageTypeName) || navigationStack == null || navigationStack.Count <= 0) return;
             // When several pages share the name, only the topmost one is removed.
-            var page = targetPage.LastOrDefault(x => x.GetType().Name == pageTypeName);
+            var page = navigationStack.LastOrDefault(x => x.GetType().Name == pageTypeName);
             if (page != null) RemovePageFromNavigationPage(page);
         }
 

@@ -4,6 +4,7 @@ using BelriTro.Common;
 using BelriTro.Helpers;
 using BelriTro.Models;
 using BelriTro.Services;
+using BelriTroApiModels.Constants;
 using BelriTroApiModels.Models.CommonModels;
 using BelriTroApiModels.Models.ReqestModels;
 using BelriTroApiModels.Models.ViewModels;
@@ -255,8 +256,8 @@ namespace BelriTro.Service
                 // The fee alternates between 0 and 1000 on each call, starting at 0. The same
                 // counter also drives the unpaid list below, so calling fee then unpaid gives a
                 // fee of 0 followed by 25 unpaid rows.
-                var fee = (Cnt % 2 == 0 ? 0 : 1000);
-                Cnt++;
+                var fee = (feeCnt % 2 == 0 ? 0 : 1000);
+                feeCnt++;
                 return new ParkingFeeViewModelV4
                 {
                     EntrantTime = DateTime.Now.AddMinutes(-60),
@@ -306,7 +307,7 @@ namespace BelriTro.Service
 
                 // Reads the counter without changing it. The list is empty whenever an even number
                 // of fee calls have been made, including before the first one.
-                if (Cnt % 2 == 0)
+                if (feeCnt % 2 == 0)
                 {
                     results = new List<UnpaidDataViewModelV6>();
                 }
@@ -374,11 +375,11 @@ namespace BelriTro.Service
                 // counter resets. The counter goes 0→1, 1→2, 2→3 while answering "0", then 3
                 // exceeds 2 and the answer is "1". TResult must be string, or the caller gets
                 // null.
-                var ret = "0";
+                var ret = GmoStatusCode.Processing;
                 if (statusCnt > 2)
                 {
                     statusCnt = 0;
-                    ret = "1";
+                    ret = GmoStatusCode.Complete;
                 }
                 else
                 {
@@ -391,7 +392,7 @@ namespace BelriTro.Service
             {
                 // Sets the flag that the card search reads, so a card appears only after it has
                 // been saved and disappears after it has been deleted.
-                SaveCard = true;
+                isCardSaved = true;
                 return new SaveCardOutput
                 {
                     MemberID = "0",
@@ -404,7 +405,7 @@ namespace BelriTro.Service
             }
             if (path.EndsWith(UriHelper.PAYMENT_DELETECARD))
             {
-                SaveCard = false;
+                isCardSaved = false;
                 return new DeleteCardOutput
                 {
                     CardSeq = "0",
@@ -527,7 +528,7 @@ namespace BelriTro.Service
                 // Stays null while no card is saved. Callers must treat null as "no cards" rather
                 // than as a failed call.
                 SearchCardViewModel ret = null;
-                if (SaveCard)
+                if (isCardSaved)
                 {
                     ret = new SearchCardViewModel
                     {
@@ -706,8 +707,7 @@ namespace BelriTro.Service
             byte[] dataArray = null;
 
             var assembly = Assembly.GetExecutingAssembly();
-            string resourceName = filename;
-            using (Stream inputStream = assembly.GetManifestResourceStream(resourceName))
+            using (Stream inputStream = assembly.GetManifestResourceStream(filename))
             {
                 if (inputStream != null)
                 {
@@ -809,7 +809,7 @@ namespace BelriTro.Service
         /// process. Their sequences continue across tests unless the process restarts.
         /// </summary>
         private static int statusCnt = 0;
-        private static int Cnt = 0;
-        private static bool SaveCard = false;
+        private static int feeCnt = 0;
+        private static bool isCardSaved = false;
     }
 }

@@ -197,8 +197,7 @@ namespace BelriTro.Services
             {
                 return null;
             }
-            var ret = IsLatestAppVersion(AppInfo.VersionString, versionResponse.Version);
-            return ret;
+            return IsLatestAppVersion(AppInfo.VersionString, versionResponse.Version);
         }
 
         /// <summary>

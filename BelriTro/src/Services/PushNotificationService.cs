@@ -56,7 +56,7 @@ namespace BelriTro.Services
         public async Task<bool?> UpdateDeviceToken(string token)
         {
             //リクエスト作成
-            var r = new PushRegistTokenReqestModel
+            var requestModel = new PushRegistTokenReqestModel
             {
                 Token = token,
                 DeviceId = _assemblyService.GetDeviceID(),
@@ -64,7 +64,7 @@ namespace BelriTro.Services
             //API送信
             var url = UriHelper.GetUri(UriHelper.PUSHNOTIFICATION_REGISTDEVICETOKEN);
             // A null response is treated the same as a failed registration, not as an error.
-            var response = await _apiService.PostAsync<PushRegistTokenReqestModel, HttpResponseMessage>(url, r);
+            var response = await _apiService.PostAsync<PushRegistTokenReqestModel, HttpResponseMessage>(url, requestModel);
             if (response != null)
             {
                 return response.IsSuccessStatusCode;
@@ -129,13 +129,13 @@ namespace BelriTro.Services
         public async Task<bool?> RemoveDeviceToken()
         {
             //リクエスト作成
-            var r = new PushRemoveTokenReqestModel
+            var requestModel = new PushRemoveTokenReqestModel
             {
                 Token = CrossFirebasePushNotification.Current.Token,
             };
             //API送信
             var url = UriHelper.GetUri(UriHelper.PUSHNOTIFICATION_REMOVEDEVICETOKEN);
-            var response = await _apiService.PostAsync<PushRemoveTokenReqestModel, HttpResponseMessage>(url, r);
+            var response = await _apiService.PostAsync<PushRemoveTokenReqestModel, HttpResponseMessage>(url, requestModel);
             if (response != null)
             {
                 return response.IsSuccessStatusCode;
