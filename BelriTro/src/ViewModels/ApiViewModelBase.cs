@@ -45,7 +45,7 @@ namespace BelriTro.ViewModels
         /// <returns></returns>
         protected virtual async Task<object> RequestAsync(Func<Task<object>> func)
         {
-            object obj = null;
+            object result = null;
             var errorMessage = string.Empty;
 
             bool refreshedToken = false;
@@ -106,12 +106,12 @@ namespace BelriTro.ViewModels
             // happens only when an AuthenticationException led to a successful RefreshToken. The
             // retry can itself hit an authentication error, but its flag result is never read, so
             // the request is retried at most once.
-            obj = await Task.Run(request);
+            result = await Task.Run(request);
             if (refreshedToken)
             {
-                obj = await Task.Run(request);
+                result = await Task.Run(request);
             }
-            return obj;
+            return result;
         }
 
         protected async Task<bool> RefreshToken()

@@ -255,7 +255,7 @@ namespace BelriTro.ViewModels
             // model from being sent as plate data.
             if (LicensePlateModel.Value != null)
             {
-                var some = new[]
+                var filledCount = new[]
                 {
                     LicensePlateModel.Value?.Place,
                     LicensePlateModel.Value?.ClassNumber,
@@ -266,7 +266,7 @@ namespace BelriTro.ViewModels
                 .ToList()
                 .Count;
 
-                if(some <= 0)
+                if(filledCount <= 0)
                 {
                     LicensePlateModel.Value = null;
                 }

@@ -63,7 +63,7 @@ namespace BelriTro.ViewModels
                         int index = 0;
                         // Shows the last four digits, so "************1234" gives "1234". A card
                         // number shorter than four characters would throw.
-                        string cardNo = outputCard.Results[0].CardNo.Substring(outputCard.Results[index].CardNo.Length - 4);
+                        string cardNo = outputCard.Results[index].CardNo.Substring(outputCard.Results[index].CardNo.Length - 4);
                         if(await PageDialogService.DisplayAlertAsync("", ResourceUtils.GetResx(KeyResx.CreditCardSelection_ConfirmationMessage1, cardNo),
                             ResourceUtils.GetResx(KeyResx.COMMON_ButtonYes), ResourceUtils.GetResx(KeyResx.COMMON_ButtonNo)))
                         {

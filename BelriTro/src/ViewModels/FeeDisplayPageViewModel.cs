@@ -36,7 +36,7 @@ namespace BelriTro.ViewModels
 
         private readonly IPaymentService _paymentService;
         private IZxingService _zxingService;
-        private IPhotoProcessingService _photoCroppingService;
+        private IPhotoProcessingService _photoProcessingService;
 
         public ReadOnlyReactivePropertySlim<bool> UseServiceTicket { get; }
         public ReadOnlyReactivePropertySlim<bool> UnpaidVisible { get; }
@@ -57,11 +57,11 @@ namespace BelriTro.ViewModels
         public ReactivePropertySlim<double> UnpaidFee { get; } = new ReactivePropertySlim<double>();
         public ReactivePropertySlim<double> TotalFee { get; } = new ReactivePropertySlim<double>();
 
-        public FeeDisplayPageViewModel(INavigationService navigationService, IPageDialogService pageDialogService, IApiService apiService, IPaymentService paymentService, IZxingService zxingService, IPhotoProcessingService photoCroppingService) : base(navigationService, pageDialogService, apiService)
+        public FeeDisplayPageViewModel(INavigationService navigationService, IPageDialogService pageDialogService, IApiService apiService, IPaymentService paymentService, IZxingService zxingService, IPhotoProcessingService photoProcessingService) : base(navigationService, pageDialogService, apiService)
         {
             _paymentService = paymentService;
             _zxingService = zxingService;
-            _photoCroppingService = photoCroppingService;
+            _photoProcessingService = photoProcessingService;
 
             UseServiceTicket = NumberOfServiseTicket
                 .Select(x => x > 0)
@@ -116,19 +116,19 @@ namespace BelriTro.ViewModels
             var fromScanPage = parameters.GetValue<bool?>("fromScanPage"); //入庫の場合（サービス券スキャンで遷移してきた場合はNull）
             string code = parameters.GetValue<string>("code");
 
-            bool flag = true;
+            bool showFee = true;
 
             //入庫サービス券スキャン
             if (fromScanPage == true)
             {
                 if (code == null)
                     return;
-                flag = await ReadCode(code, startPayment);
+                showFee = await ReadCode(code, startPayment);
             }
 
             // A failed ticket request has already shown its alert or navigated away, so the fee is
             // not shown again.
-            if (!flag)
+            if (!showFee)
                 return;
 
             UpdateParkingFee();
@@ -316,8 +316,7 @@ namespace BelriTro.ViewModels
                 CompressionQuality = 100,
                 SaveMetaData = false
             };
-            var selectedImageFile = await CrossMedia.Current.PickPhotoAsync(mediaOptions);
-            return selectedImageFile;
+            return await CrossMedia.Current.PickPhotoAsync(mediaOptions);
         }
 
         /// <summary>
@@ -333,10 +332,10 @@ namespace BelriTro.ViewModels
             // and not null, which means no photo was picked.
             string barcodeValue = "";
 
-            using (var file = image.GetStream())
+            using (var stream = image.GetStream())
             {
 
-                var imageByte = await GetImageByte(file);
+                var imageByte = await GetImageByte(stream);
 
                 //元のまま
                 barcodeValue = _zxingService.GetDecodedValue(imageByte);

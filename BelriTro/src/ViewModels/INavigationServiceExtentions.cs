@@ -21,8 +21,8 @@ namespace BelriTro.ViewModels
         {
             // The page name is derived from the view model type, so page registration must follow
             // the naming rule used by this helper.
-            string viewModelName = INavigationUtils.GetPageNameFromViewModelType(typeof(TViewModel));
-            return navigationService.NavigateAsync(viewModelName, parameters, useModalNavigation, animated);
+            string pageName = INavigationUtils.GetPageNameFromViewModelType(typeof(TViewModel));
+            return navigationService.NavigateAsync(pageName, parameters, useModalNavigation, animated);
         }
     }
 }

@@ -129,7 +129,6 @@ namespace BelriTro.ViewModels
 								// Only the first stored card is used; its sequence is kept in
 								// local settings for later card operations.
 								StatusService.LocalSetting.Value.CardSeq = searchCardResult.Results[0].CardSeq;
-								var expireDate = searchCardResult.Results[0].Expire;
 								Services.GMOPGLib.Inputs.CardInfo cardInfo = new Services.GMOPGLib.Inputs.CardInfo
 								{
 									cardNo = CreditCardHelper.ToCardNoString(searchCardResult.Results[0].CardNo, false),

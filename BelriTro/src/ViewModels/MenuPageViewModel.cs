@@ -63,7 +63,7 @@ namespace BelriTro.ViewModels
                     // by pattern below.
                     object isLoginResult = await RequestAsync(async () =>
                     {
-                        return (object)await accountService.RetrieveAccountInfo();
+                        return await accountService.RetrieveAccountInfo();
                     });
 
                     // 結果がbool かつ trueの場合遷移継続
@@ -254,7 +254,7 @@ namespace BelriTro.ViewModels
             {
                 object result = await RequestAsync(async () =>
                 {
-                    return (object)await _pushNotificationService.RemoveDeviceToken();
+                    return await _pushNotificationService.RemoveDeviceToken();
                 });
 
                 // 結果がbool かつ trueの場合処理継続

@@ -112,10 +112,10 @@ namespace BelriTro.ViewModels
                 var parkings = res?.Parkings;
                 // Copied into a list only when the result has items, so a null response, null
                 // Parkings and an empty list all end here as null.
-                var ParkingListTemp = !parkings.IsNullOrEmpty() ? new List<ParkingViewModelV2>(parkings) : null;
-                if (ParkingListTemp?.Count > 0)
+                var parkingListTemp = !parkings.IsNullOrEmpty() ? new List<ParkingViewModelV2>(parkings) : null;
+                if (parkingListTemp?.Count > 0)
                 {
-                    ParkingList = new ObservableCollection<ParkingViewModelV2>(ParkingListTemp);
+                    ParkingList = new ObservableCollection<ParkingViewModelV2>(parkingListTemp);
                 }
                 // 件数0かつエラー発生していない場合はエラーメッセージ表示
                 else if (Exception.Value == null)

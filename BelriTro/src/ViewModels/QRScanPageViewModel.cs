@@ -45,12 +45,12 @@ namespace BelriTro.ViewModels
             _pageDialogService = pageDialogService;
 
             //QR読み取り結果で発火するイベントを登録
-            _eventAggregator.GetEvent<Events.QRScanResultEvent>().Subscribe(async (str) =>
+            _eventAggregator.GetEvent<Events.QRScanResultEvent>().Subscribe(async (code) =>
             {
-                Logger.Log($"QRScanResultEvent:Code={str}", Category.Debug, Priority.None);
+                Logger.Log($"QRScanResultEvent:Code={code}", Category.Debug, Priority.None);
                 var param = new NavigationParameters()
                 {
-                    { "code", str },
+                    { "code", code },
                     { "fromScanPage", true }
                 };
                 // The scanned code goes back with fromScanPage so the previous page can tell a

@@ -156,14 +156,14 @@ namespace BelriTro.ViewModels
             var hasError = false;
             try
             {
-                var kanaValidator = new ClassNumberAttribute(nameof(Kana));
+                var classNumberValidator = new ClassNumberAttribute(nameof(Kana));
                 var requestModel = new LicensePlateReqestModel()
                 {
                     Kana = kana,
                     ClassNumber = classNumber,
                 };
 
-                hasError = kanaValidator.GetValidationResult(classNumber, new ValidationContext(requestModel)) != ValidationResult.Success;
+                hasError = classNumberValidator.GetValidationResult(classNumber, new ValidationContext(requestModel)) != ValidationResult.Success;
 
             }
             catch (Exception ex)

@@ -52,7 +52,7 @@ namespace BelriTro.ViewModels
         {
             // The tuple is boxed to object so the result can pass through ExecuteLoadingAsync; a
             // null result means the plate search returned nothing.
-            var result = await ExecuteLoadingAsync(async () => (object)await SearchAction(), "");
+            var result = await ExecuteLoadingAsync(async () => await SearchAction(), "");
             if (result is ValueTuple<InoutPageViewModelV2, List<VehicleInfoModel>> tuple
                 && tuple.Item1 is InoutPageViewModelV2 model
                 && tuple.Item2 is List<VehicleInfoModel> vehicleInfos)
@@ -96,9 +96,7 @@ namespace BelriTro.ViewModels
             {
                 return null;
             }
-            var model = await _inOutService.GetVehicleInfoModelSet(result);
-
-            return model;
+            return await _inOutService.GetVehicleInfoModelSet(result);
         }
 
         protected async Task TransitionPageImpl(List<VehicleInfoModel> vehicleInfos, int maxPageNo)

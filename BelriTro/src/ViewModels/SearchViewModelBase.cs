@@ -44,10 +44,10 @@ namespace BelriTro.ViewModels
         {
             // Only a complete tuple with both parts non-null counts as a search that used up a
             // try.
-            var result = await ExecuteLoadingAsync(async () => (object)await SearchAction(), "");
-            if (result is ValueTuple<InoutPageViewModelV2, List<VehicleInfoModel>> r
-                && r.Item1 is InoutPageViewModelV2 inoutPage
-                && r.Item2 is List<VehicleInfoModel> vehicleInfos)
+            var result = await ExecuteLoadingAsync(async () => await SearchAction(), "");
+            if (result is ValueTuple<InoutPageViewModelV2, List<VehicleInfoModel>> tuple
+                && tuple.Item1 is InoutPageViewModelV2 inoutPage
+                && tuple.Item2 is List<VehicleInfoModel> vehicleInfos)
             {
                 await TransitionPageImpl(vehicleInfos, inoutPage);
                 // The expiry date is set only on the first counted search; later searches keep the

@@ -110,10 +110,9 @@ namespace BelriTro.ViewModels
                     // Generic error alerts are suppressed because this method shows its own
                     // payment-specific messages; the finally block restores the flag.
                     IgnoreErrorAlert = true;
-                    var result = await ExecuteLoadingAsync(async () => await PostPayment<TResult>(uri, timeout)
+                    status = (string)await ExecuteLoadingAsync(async () => await PostPayment<TResult>(uri, timeout)
                         , ResourceUtils.GetResx(nameof(AppResource.APP_MessageLoading1))
                         );
-                    status = (string)result;
                 }
                 catch (GMOErrorException ex)
                 {
@@ -151,10 +150,10 @@ namespace BelriTro.ViewModels
                 long.TryParse(line.OrderID, out orderId);
                 payUrl = line.StartURL;
             }
-            else if (outputs is ExecTranMerpayOutput edy)
+            else if (outputs is ExecTranMerpayOutput merpay)
             {
-                long.TryParse(edy.OrderID, out orderId);
-                payUrl = edy.StartURL;
+                long.TryParse(merpay.OrderID, out orderId);
+                payUrl = merpay.StartURL;
             }
             else if (outputs is ExecTranPaypayOutput paypay)
             {
@@ -241,9 +240,9 @@ namespace BelriTro.ViewModels
             {
                 var result = await ExecuteLoadingAsync(async () =>
                     await _paymentService.ParkingFee(StatusService.LocalSetting.Value.InoutKey), "");
-                if (result is BelriTroApiModels.Models.ViewModels.ParkingFeeViewModelV4 m)
+                if (result is BelriTroApiModels.Models.ViewModels.ParkingFeeViewModelV4 fee)
                 {
-                    StatusService.LocalSetting.Value.ParkingFeeModel = m;
+                    StatusService.LocalSetting.Value.ParkingFeeModel = fee;
                     _paymentService.StartPaymentTimer();
                     // Fee and payment timer are refreshed before going back so the previous screen
                     // shows the new fee.

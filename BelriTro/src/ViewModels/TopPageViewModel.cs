@@ -65,7 +65,7 @@ namespace BelriTro.ViewModels
                 // other result keeps the user on this screen.
                 var result = await RequestAsync(async () => await accountService.IssueTemporaryToken());
 
-                if (result is bool _result && _result)
+                if (result is bool issued && issued)
                 {
                     await NavigationService.NavigateAsync<HomePageViewModel>();
                 }

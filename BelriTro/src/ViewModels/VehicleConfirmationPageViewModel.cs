@@ -21,7 +21,7 @@ namespace BelriTro.ViewModels
     public class VehicleConfirmationPageViewModel : ApiViewModelBase
     {
         private readonly IPaymentService _parkingFeeService;
-        private readonly IParkingService _parkingtService;
+        private readonly IParkingService _parkingService;
         private readonly IInOutService _inOutService;
 
 
@@ -42,7 +42,7 @@ namespace BelriTro.ViewModels
             : base(navigationService, pageDialogService, apiService)
         {
             _parkingFeeService = parkingFeeService;
-            _parkingtService = parkingService;
+            _parkingService = parkingService;
             _inOutService = inOutService;
             PreviewCommand.Subscribe(async () =>
             {
@@ -67,7 +67,7 @@ namespace BelriTro.ViewModels
                     // tell which one came back by its runtime type.
                     var resultData = await this.ExecuteLoadingAsync(async () =>
                     {
-                        var  parkingInfoResponse = await _parkingtService.GetParkingInfo(InOutView.Value);
+                        var  parkingInfoResponse = await _parkingService.GetParkingInfo(InOutView.Value);
                         // The parking info is stored before the ticket check, so it stays in local
                         // settings even when the ticket error is shown.
                         StatusService.LocalSetting.Value.ParkingInfoModel  = parkingInfoResponse;

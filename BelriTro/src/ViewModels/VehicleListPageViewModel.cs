@@ -32,7 +32,7 @@ namespace BelriTro.ViewModels
         //
         // Summary:
         //     車両検索画面からの画面遷移時に登録済み車両選択の場合に利用
-        private bool _reigsteredVehicle = false;
+        private bool _registeredVehicle = false;
 
         private DateTime _searchParamTime = default(DateTime);
 
@@ -124,7 +124,7 @@ namespace BelriTro.ViewModels
             }
             else if (parameters.ContainsKey("registered"))
             {
-                _reigsteredVehicle = parameters.GetValue<bool>("registered");
+                _registeredVehicle = parameters.GetValue<bool>("registered");
             }
 
             if (parameters.ContainsKey("vehicleInfos"))
@@ -169,7 +169,7 @@ namespace BelriTro.ViewModels
                         return await _inOutService.SearchByNumber(_searchParamNo, _currentPageIndex, AppSettings.Instance.VehicleListUpdateCount);
                     });
                 }
-                else if (_reigsteredVehicle)
+                else if (_registeredVehicle)
                 {
 
 

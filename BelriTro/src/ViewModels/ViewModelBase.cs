@@ -47,11 +47,10 @@ namespace BelriTro.ViewModels
                 if (x != null)
                 {
                     Logger.Log(string.Format("GoBackTopCommand:Parameter={0}", x), Models.Category.Debug);
-                    INavigationParameters result = new NavigationParameters
+                    parameters = new NavigationParameters
                     {
                         { "goBackTop", x }
                     };
-                    parameters = result;
                 }
                 await GoBackTopWithNoStack(parameters);
             });
