@@ -368,7 +368,7 @@ namespace BelriTro.ViewModels
 
                 // Scaling is tried only on Android. On other platforms the chain ends after rotate
                 // plus trim and returns whatever that attempt returned.
-                if (Device.RuntimePlatform.Equals("Android"))
+                if (Device.RuntimePlatform.Equals(Device.Android))
                 {
                     //拡大
                     barcodeValue = await Scale(bitmap);

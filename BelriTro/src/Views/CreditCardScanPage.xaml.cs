@@ -35,7 +35,7 @@ namespace BelriTro.Views
             this.viewScanner.Children.Add(scanner);
 
             //キャンセル
-            if (Device.RuntimePlatform.Equals("iOS"))
+            if (Device.RuntimePlatform.Equals(Device.iOS))
             {
                 // Cancel reuses ScannedCommand with no CommandParameter, so the handler receives
                 // null on cancel.

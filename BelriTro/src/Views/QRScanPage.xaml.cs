@@ -219,11 +219,11 @@ namespace BelriTro.Views
             // On Android the navigation bar height is removed, and on iOS the cutout plus a fixed
             // offset, so the frame fits the usable height.
             int cutoutBarAndNavi = 0;
-            if (Device.RuntimePlatform == "Android")
+            if (Device.RuntimePlatform == Device.Android)
             {
                 cutoutBarAndNavi = _assemblyService.GetNavigationBarHeight();
             }
-            else if (Device.RuntimePlatform == "iOS")
+            else if (Device.RuntimePlatform == Device.iOS)
             {
                 //iPhoneX's Cutout but no navigation bar
                 cutoutBarAndNavi = _assemblyService.GetCutoutBarHeight() + _iOS_Y_Offset;

@@ -81,15 +81,13 @@ namespace BelriTro.Views.Controls
       Resources.Add("checkboxStyle", checkboxStyle);
       Resources.Add("CheckboxMargin", checkboxMargin);
 
-      FontSizeExtension fontSizeExtension = new FontSizeExtension();
-      fontSizeExtension.FontSize = (double)Application.Current.Resources["DescriptionFontSize"];
       var labelCheckboxStyle = new Style(typeof(Label))
       {
         Setters =
         {
-          new Setter { Property = CheckBox.MarginProperty, Value = (Thickness)checkboxMargin },
+          new Setter { Property = Label.MarginProperty, Value = (Thickness)checkboxMargin },
           new Setter { Property = Label.VerticalOptionsProperty, Value = LayoutOptions.Center },
-          new Setter { Property = Label.FontSizeProperty, Value = fontSizeExtension.ProvideValue(null) },
+          new Setter { Property = Label.FontSizeProperty, Value = new FontSizeExtension() { FontSize = (double)Application.Current.Resources["DescriptionFontSize"] }.ProvideValue(null) },
           new Setter { Property = Label.HorizontalOptionsProperty, Value = LayoutOptions.FillAndExpand },
           new Setter { Property = Label.HorizontalTextAlignmentProperty, Value = TextAlignment.Start },
         },
@@ -240,7 +238,7 @@ namespace BelriTro.Views.Controls
       var parkingNameLabel = new Label
       {
         Padding = new Thickness(0, 5),
-        FontAttributes = (FontAttributes)new FontAttributesConverter().ConvertFromInvariantString("Bold"),
+        FontAttributes = FontAttributes.Bold,
         FontSize = new FontSizeExtension() { FontSize = (double)Application.Current.Resources["DescriptionFontSize"] }.ProvideValue(null),
         HorizontalOptions = LayoutOptions.Start,
         Style = (Style)Application.Current.Resources["labelStyleDescription1"],
@@ -307,7 +305,7 @@ namespace BelriTro.Views.Controls
 
       var feeLabel = new Label
       {
-        FontAttributes = (FontAttributes)new FontAttributesConverter().ConvertFromInvariantString("Bold"),
+        FontAttributes = FontAttributes.Bold,
         FontSize = new FontSizeExtension() { FontSize = (double)Application.Current.Resources["DescriptionFontSize"] }.ProvideValue(null),
         HorizontalOptions = LayoutOptions.EndAndExpand,
         Style = (Style)Application.Current.Resources["labelStyleDescription1"],
