@@ -237,12 +237,12 @@ namespace BelriTro.Views
             // = 620.
             int overlayH = screenH - _MARGIN_MASK_VERTICAL_SIDE - _Y_Offset;
 
-            double overleW_by2 = Math.Round((screenW - overlayW) / 2.0);
+            double overlayW_by2 = Math.Round((screenW - overlayW) / 2.0);
             // With those numbers the left margin is round(25) = 25, and the top is round(90) + 80
             // = 170, which pushes the frame down by _Y_Offset.
             double overlayH_by2 = Math.Round((screenH - overlayH) / 2.0) + _Y_Offset;
 
-            double overlayRight = (overleW_by2 + overlayW);
+            double overlayRight = (overlayW_by2 + overlayW);
             double overlayBottom = (overlayH_by2 + overlayH);
 
             Grid gridOuterMask = new Grid
@@ -255,9 +255,9 @@ namespace BelriTro.Views
             // The third row and column take the rest of the screen past the frame start, so the
             // dim area always reaches the edge.
             gridOuterMask.RowDefinitions.Add(new RowDefinition { Height = new GridLength(screenH - overlayH_by2, GridUnitType.Absolute) });
-            gridOuterMask.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(overleW_by2, GridUnitType.Absolute) });
+            gridOuterMask.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(overlayW_by2, GridUnitType.Absolute) });
             gridOuterMask.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(overlayW, GridUnitType.Absolute) });
-            gridOuterMask.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(screenW - overleW_by2, GridUnitType.Absolute) });
+            gridOuterMask.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(screenW - overlayW_by2, GridUnitType.Absolute) });
 
             gridOuterMask.Children.Add(CreateDefaultBoxView(_backgroundColor), 0, 0);
             gridOuterMask.Children.Add(CreateDefaultBoxView(_backgroundColor), 0, 1);
@@ -286,19 +286,19 @@ namespace BelriTro.Views
             var guideDeltaY = _GUIDE_LONG_SIZE - _GUIDE_THICKNESS;
             // Guides sit one thickness outside the frame edges, so they frame the clear area
             // without covering it.
-            var overleW_by2_Delta = overleW_by2 - _GUIDE_THICKNESS;
+            var overlayW_by2_Delta = overlayW_by2 - _GUIDE_THICKNESS;
             var overlayH_by2_Delta = overlayH_by2 - _GUIDE_THICKNESS;
             var overlayRight_Delta = overlayRight + _GUIDE_THICKNESS;
             var overlayBottom_Delta = overlayBottom + _GUIDE_THICKNESS;
 
-            BoxView top_left_vertical = CreateGuideBarBoxView(new Rectangle(overleW_by2_Delta, overlayH_by2, _GUIDE_THICKNESS, guideDeltaY));
-            BoxView top_left_horizontal = CreateGuideBarBoxView(new Rectangle(overleW_by2_Delta, overlayH_by2_Delta, _GUIDE_LONG_SIZE, _GUIDE_THICKNESS));
+            BoxView top_left_vertical = CreateGuideBarBoxView(new Rectangle(overlayW_by2_Delta, overlayH_by2, _GUIDE_THICKNESS, guideDeltaY));
+            BoxView top_left_horizontal = CreateGuideBarBoxView(new Rectangle(overlayW_by2_Delta, overlayH_by2_Delta, _GUIDE_LONG_SIZE, _GUIDE_THICKNESS));
             BoxView top_right_vertical = CreateGuideBarBoxView(new Rectangle(overlayRight, overlayH_by2, _GUIDE_THICKNESS, guideDeltaY));
             // The right horizontal bar ends at the outer edge overlayRight + thickness, so it
             // starts one bar length before that.
             BoxView top_right_horizontal = CreateGuideBarBoxView(new Rectangle(overlayRight_Delta - _GUIDE_LONG_SIZE, overlayH_by2_Delta, _GUIDE_LONG_SIZE, _GUIDE_THICKNESS));
-            BoxView bottom_left_vertical = CreateGuideBarBoxView(new Rectangle(overleW_by2_Delta, overlayBottom_Delta - _GUIDE_LONG_SIZE, _GUIDE_THICKNESS, guideDeltaY));
-            BoxView bottom_left_horizontal = CreateGuideBarBoxView(new Rectangle(overleW_by2_Delta, overlayBottom, _GUIDE_LONG_SIZE, _GUIDE_THICKNESS));
+            BoxView bottom_left_vertical = CreateGuideBarBoxView(new Rectangle(overlayW_by2_Delta, overlayBottom_Delta - _GUIDE_LONG_SIZE, _GUIDE_THICKNESS, guideDeltaY));
+            BoxView bottom_left_horizontal = CreateGuideBarBoxView(new Rectangle(overlayW_by2_Delta, overlayBottom, _GUIDE_LONG_SIZE, _GUIDE_THICKNESS));
             BoxView bottom_right_horizontal = CreateGuideBarBoxView(new Rectangle(overlayRight_Delta - _GUIDE_LONG_SIZE, overlayBottom, _GUIDE_LONG_SIZE, _GUIDE_THICKNESS));
             BoxView bottom_right_vertical = CreateGuideBarBoxView(new Rectangle(overlayRight, overlayBottom_Delta - _GUIDE_LONG_SIZE, _GUIDE_THICKNESS, guideDeltaY));
 
