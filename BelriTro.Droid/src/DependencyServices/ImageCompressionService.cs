@@ -17,14 +17,13 @@ namespace BelriTro.Droid.DependencyServices
             BitmapFactory.DecodeByteArray(imageData, 0, imageData.Length, options);
 
             float ratio;
-            // The longer edge decides the scale, so the variable holds the larger of width and
-            // height, not always the height.
-            int height = System.Math.Max(options.OutWidth, options.OutHeight);
+            // The longer edge decides the scale.
+            int longerEdge = System.Math.Max(options.OutWidth, options.OutHeight);
 
             // Images already within the limit are returned as the original bytes, unchanged and
             // not re-encoded.
-            if (height > maxWidthHeight)
-                ratio = (float)maxWidthHeight / (float)height;
+            if (longerEdge > maxWidthHeight)
+                ratio = (float)maxWidthHeight / longerEdge;
             else
                 return imageData;
 

@@ -12,8 +12,7 @@ namespace BelriTro.Droid.DependencyServices
         public string GetLogFilePath()
         {
             // Log files go to the app's private Personal folder.
-            string path = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
-            return path;
+            return System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
         }
 
         public IList<LicenseModel> GetLicenseList()
