@@ -30,7 +30,7 @@ namespace BelriTroApiModels.Models.ReqestModels
         public IEnumerable<DiscountService> DiscountServices { get; set; }
 
         /// <summary>
-        /// 支払い方法　<see cref="BelriTroApiModels.Constants.PaymentMethod"/>
+        /// 支払い方法　<see cref="BelriTroApiModels.Constants.PayMethod"/>
         /// </summary>
         public int PaymentMethod { get; set; }
     }
