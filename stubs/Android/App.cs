@@ -1,4 +1,4 @@
-// Stands in for the parts of Mono.Android that 002 calls besides graphics: the application
+// Stands in for the parts of Mono.Android that BelriTro.Droid calls besides graphics: the application
 // context with the app's assets and resources, activities, bundles, the secure settings and the
 // resource id manager.
 using System;

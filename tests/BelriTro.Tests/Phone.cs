@@ -11,7 +11,7 @@ namespace BelriTro.Tests
 {
     /// <summary>
     /// The phone as the tests use it: a fresh API stand-in on the settings' address, the app launched
-    /// through 002's MainActivity in an app folder of its own, and the text screen to act on it.
+    /// through BelriTro.Droid's MainActivity in an app folder of its own, and the text screen to act on it.
     /// What the stand-ins print (mails, the browser) is kept in Output.
     /// </summary>
     public sealed class Phone : IDisposable

@@ -6,7 +6,7 @@ using Xunit;
 namespace BelriTro.Tests
 {
     /// <summary>
-    /// The plate rules of 003 that vehicle registration rests on.
+    /// The plate rules of BelriTroApiModels that vehicle registration rests on.
     /// </summary>
     public class PlateRuleTests
     {
