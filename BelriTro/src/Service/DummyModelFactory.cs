@@ -122,7 +122,7 @@ namespace BelriTro.Service
                     ApplicableTaxRateString = "99%（税込）",
                     QualifiedInvoiceIssuer = "テスト株式会社",
                     QualifiedInvoiceRegistrationNumber = "T1234567890123",
-                    ProductId = 3,
+                    ProductId = (int)ParkingInfoResponse.ProductType.EZ_PARK,
                 } as TResult;
             }
             if (path.EndsWith(UriHelper.INOUT_SEARCHBYNUMBER))

@@ -98,7 +98,7 @@ namespace BelriTro.ViewModels
                         && result.Item2 is UnpaidFeeModel unpaidFee)
                     {
                         // 料金表示画面へ遷移
-                        bool isZenroRia = StatusService.LocalSetting.Value.ParkingInfoModel?.ProductId == 3;
+                        bool isZenroRia = StatusService.LocalSetting.Value.ParkingInfoModel?.ProductId == (int)BelriTroApiModels.Models.ViewModels.ParkingInfoResponse.ProductType.EZ_PARK;
                    
                         StatusService.IsZenroRia.Value = isZenroRia;
 
